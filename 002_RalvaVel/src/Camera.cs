@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using RalvaVel.GameObjects.Players;
-using RalvaVel.GameObjects.Players.Classes;
 
 namespace RalvaVel
 {

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using Microsoft.Xna.Framework.Content.Pipeline;
 using RalvaVel.GameObjects.Players;
 using RalvaVel.GameObjects;
 using RalvaVel.GameObjects.Bullets;
@@ -23,13 +22,9 @@ using RalvaVel.Globals;
 using System.Diagnostics;
 using RalvaVel.Levels;
 using RalvaVel.Particles;
-using RalvaVel.Particles.Emitters;
 using RalvaVel.Core.ScreenSystem.Screens;
 using RalvaVel.ScreenSystem;
 using RalvaVel.ScreenSystem.Screens;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Factories;
-using FarseerPhysics.DebugViews;
 
 
 namespace RalvaVel.Core

@@ -1,22 +1,8 @@
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using FarseerPhysics;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Collision;
-using FarseerPhysics.Factories;
-using FarseerPhysics.Common;
-using FarseerPhysics.Common.Decomposition;
-using FarseerPhysics.Collision.Shapes;
 using Microsoft.Xna.Framework;
 using RalvaVel.Globals;
-using RalvaVel.Entities;
-using RalvaVel.Entities.Projectiles;
-using RalvaVel.Effects;
-using RalvaVel.Controls;
-using RalvaVel.Players;
 using RalvaVel.Levels;
-using RalvaVel.Players.Explorer;
-using RalvaVel.Players.SearchAndRescue;
 
 
 namespace RalvaVel.Levels

@@ -1,16 +1,9 @@
-using FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
-using FarseerPhysics.Common;
 using Microsoft.Xna.Framework.Graphics;
 using RalvaVel.Globals;
-using FarseerPhysics.Collision.Shapes;
-using RalvaVel.Usables;
-using FarseerPhysics.Collision;
 using Microsoft.Xna.Framework.Input;
 using RalvaVel.GameObjects;
-using SharkProject.Input;
 using System.Xml.Serialization;
-using FarseerPhysics.Dynamics.Contacts;
 
 namespace RalvaVel.GameObjects.BaseObjects
 {

@@ -1,11 +1,4 @@
 using Microsoft.Xna.Framework;
-using FarseerPhysics.DebugView;
-using FarseerPhysics.Factories;
-using FarseerPhysics.Collision;
-using FarseerPhysics.Collision.Shapes;
-using FarseerPhysics.Dynamics;
-using FarseerPhysics.Common;
-using FarseerPhysics;
 using XMLreader;
 using RalvaVel.Core.SoundEngine;
 

@@ -8,17 +8,10 @@ using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Dynamics.Joints;
-using RalvaVel.Core.Collisions;
 using RalvaVel.Core.Graphics;
-using RalvaVel.Core.Screen;
 using RalvaVel.Core;
 using RalvaVel.GameObjects.Bullets;
 using RalvaVel.GameObjects.BaseObjects;
-using RalvaVel.GameObjects.Maps;
-using RalvaVel.GameObjects.Powers;
-using RalvaVel.GameObjects.Destructable;
-using RalvaVel.Globals.StaticGlobals;
-using RalvaVel.GameObjects.Talketts;
 using RalvaVel.Core.SoundEngine;
 
 namespace RalvaVel.GameObjects.Players

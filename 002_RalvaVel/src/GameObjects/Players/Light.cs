@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Input;
 using RalvaVel.Core;
 using XMLreader;
 using FarseerGames.FarseerPhysics.Factories;
-using RalvaVel.Core.Particle;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 

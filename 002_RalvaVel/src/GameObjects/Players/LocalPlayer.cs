@@ -4,11 +4,8 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Graphics;
 using RalvaVel.Core;
-using RalvaVel.Core.Scoreboard;
 using RalvaVel.GameObjects.Bullets;
-using RalvaVel.GameObject;
 using RalvaVel.Globals;
-using RalvaVel.ScreenSystem.ScreenCore;
 
 namespace RalvaVel.GameObjects.Players
 {

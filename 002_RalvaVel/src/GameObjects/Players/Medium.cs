@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XMLreader;
 using RalvaVel.Core;
-using RalvaVel.Core.Particle;
 
 namespace RalvaVel.GameObjects.Players
 {

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using RalvaVel.Globals;
-using RalvaVel.ScreenSystem.ScreenCore;
 
 namespace RalvaVel.ScreenSystem.Screens
 {
