@@ -13,6 +13,9 @@ namespace RalvaVel
             // The using block disposes the game once Run returns.
             using (GameCore game = new GameCore())
             {
+                // These machines have no Xbox 360 controller: the stand-in pad follows the keyboard.
+                if (System.Array.IndexOf(args, "--virtual-pad") >= 0)
+                    game.Components.Add(new Stubs.Input.VirtualGamePad(game));
                 game.Run();
             }
         }
