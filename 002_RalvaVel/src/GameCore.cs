@@ -102,7 +102,7 @@ namespace RalvaVel
             // screen in Draw.
             m_renderTarget = new RenderTarget2D(Graphics.GraphicsDevice,
                 Graphics.GraphicsDevice.Viewport.Width,
-                Graphics.GraphicsDevice.Viewport.Height, 1, Graphics.GraphicsDevice.DisplayMode.Format);
+                Graphics.GraphicsDevice.Viewport.Height, false, Graphics.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
 
 
             input = new Input(this);
@@ -222,37 +222,36 @@ namespace RalvaVel
         protected override void Draw(GameTime gameTime)
         {
             // Saves all things drawn to a rendertarget
-            GraphicsDevice.SetRenderTarget(0, m_renderTarget);
+            GraphicsDevice.SetRenderTarget(m_renderTarget);
             GraphicsDevice.Clear(Color.Black);
             
             // Premultiplied-alpha blending for anything drawn directly by components before their
             // own SpriteBatch calls set state.
-            GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            GraphicsDevice.BlendState = BlendState.AlphaBlend;
 
             base.Draw(gameTime);
 
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-            SpriteSortMode.BackToFront, SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront,
+            BlendState.AlphaBlend);
 
             // The feed is drawn after base.Draw, so it sits on top of every screen.
             DrawFeedBack(gameTime);
             Globals.g.SpriteBatch.End();
 
             // start drawing to the screen securing that the resolution is 1280 x 720
-            GraphicsDevice.SetRenderTarget(0, null);
+            GraphicsDevice.SetRenderTarget(null);
             GraphicsDevice.Clear(Color.Black);
 
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-           SpriteSortMode.BackToFront, SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront,
+           BlendState.AlphaBlend);
 
             // The target is drawn centred and scaled by ScreenScale, so a scale below 1 shrinks
             // the whole picture to fit the screen edges.
-            Globals.g.SpriteBatch.Draw(m_renderTarget.GetTexture(),
+            Globals.g.SpriteBatch.Draw(m_renderTarget,
                 new Vector2(Globals.g.ScreenView.Width * 0.5f, Globals.g.ScreenView.Height * 0.5f),
                 null,
-                Color.White, 0.0f, new Vector2(m_renderTarget.GetTexture().Width * 0.5f,
-                m_renderTarget.GetTexture().Height * 0.5f),
+                Color.White, 0.0f, new Vector2(m_renderTarget.Width * 0.5f,
+                m_renderTarget.Height * 0.5f),
                 Globals.g.settings.ScreenScale,
                 SpriteEffects.None, 1.0f);
 

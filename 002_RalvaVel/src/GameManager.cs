@@ -9,11 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Controllers;
-using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Factories;
-using FarseerGames.FarseerPhysics.Mathematics;
 using RalvaVel.Core;
 using RalvaVel.Core.Network;
 using RalvaVel.Core.ScreenSystem.Screens;
@@ -191,8 +186,8 @@ namespace RalvaVel
             Globals.g.StatsLogger.Map = startlevel;
 
             /* -----------------------------------------------------------AUDIO STATE_CONTROLLER-------------------- */
-            Globals.g.Game.AudioCaller.music_menu(SoundEngine.StateController.stop);
-            Globals.g.Game.AudioCaller.ambience_jungle(SoundEngine.StateController.start);
+            Globals.g.Game.AudioCaller.music_menu(Core.SoundEngine.StateController.stop);
+            Globals.g.Game.AudioCaller.ambience_jungle(Core.SoundEngine.StateController.start);
             /* ----------------------------------------------------------------------------- */
         }
 
@@ -474,7 +469,7 @@ namespace RalvaVel
         {
             SpriteBatch spriteBatch = Globals.g.SpriteBatch;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront,SaveStateMode.None, m_Camera.Matrix);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
                 // Draw Background
                 m_LevelManager.DrawBG(gameTime, Globals.g.SpriteBatch);
             spriteBatch.End();
@@ -482,7 +477,7 @@ namespace RalvaVel
             // Draw Particle behind
             pManager.Draw(false, m_Camera.Matrix);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront,SaveStateMode.None, m_Camera.Matrix);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
             // Draw player and bullets
 
                 
@@ -496,7 +491,7 @@ namespace RalvaVel
             pManager.Draw(true, m_Camera.Matrix);
 
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront,SaveStateMode.None, m_Camera.Matrix);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
              
                     // Draw overlay front of player
                 m_LevelManager.DrawOverlay(gameTime, spriteBatch);
@@ -524,7 +519,7 @@ namespace RalvaVel
 
             // This batch has no camera matrix, so feedback, timer, score and radar are drawn in
             // screen space.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront,SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             DrawFeedBack(gameTime);
 
             if (!ChangingLevel)
@@ -636,7 +631,7 @@ namespace RalvaVel
             // The white text at depth 0 and the black copy one pixel down at depth 0.1 form a
             // shadow; with BackToFront sorting the larger depth is drawn first, behind, and the
             // background at 0.2 is drawn behind both.
-            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, clockTime, textPosition,new Color(Microsoft.Xna.Framework.Graphics.Color.White,200),
+            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, clockTime, textPosition,new Color(Color.White,200),
                 0, textOrigin, 1, SpriteEffects.None, 0f);
             Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, clockTime, textPosition + Vector2.One,
                 new Color(Color.Black, 200), 0, textOrigin, 1, SpriteEffects.None, 0.1f);
@@ -660,14 +655,14 @@ namespace RalvaVel
             // Red score sits at two fifths of the screen width and blue at three fifths, either
             // side of the centred timer.
             textPosition = new Vector2(Globals.g.ScreenView.Width / 5 * 2, Globals.g.ScreenView.Y + textOrigin.Y * 2);
-            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition, new Color(Microsoft.Xna.Framework.Graphics.Color.Red, 140), 0, textOrigin, 1, SpriteEffects.None, 0f);
+            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition, new Color(Color.Red, 140), 0, textOrigin, 1, SpriteEffects.None, 0f);
             Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition + Vector2.One,
                 new Color(Color.Black, 140), 0, textOrigin, 1, SpriteEffects.None, 0.01f);
 
             curScore = BlueScore.ToString();
             textOrigin = Globals.g.GameFont.MeasureString(curScore) * 0.5f;
             textPosition = new Vector2(Globals.g.ScreenView.Width / 5 * 3, Globals.g.ScreenView.Y + textOrigin.Y * 2);
-            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition, new Color(Microsoft.Xna.Framework.Graphics.Color.CornflowerBlue, 140), 0, textOrigin, 1, SpriteEffects.None, 0f);
+            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition, new Color(Color.CornflowerBlue, 140), 0, textOrigin, 1, SpriteEffects.None, 0f);
             Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, curScore, textPosition + Vector2.One,
                 new Color(Color.Black, 140), 0, textOrigin, 1, SpriteEffects.None, 0.01f);
         }

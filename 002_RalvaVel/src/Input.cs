@@ -232,8 +232,8 @@ namespace RalvaVel
 		}
 
 		/// <summary>
-		/// Despite the name this returns an amount, not a bool. trigger 0 is left and anything else
-		/// is right. The result is the current pull only if the trigger was under half pulled last
+		/// Despite the name this returns an amount, not a bool. Triggers.Left is left and anything
+		/// else is right. The result is the current pull only if the trigger was under half pulled last
 		/// frame, otherwise 0. Example: last 0.3, now 0.9 gives 0.9; last 0.6, now 0.9 gives 0.
 		/// </summary>
 		public static float IsNewTriggerPressed(int trigger, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
@@ -244,7 +244,7 @@ namespace RalvaVel
 				int i = (int)playerIndex;
 
 				float value = 0.0f;
-				if (trigger == 0)
+				if (trigger == Triggers.Left)
 				{
 					if (m_LastPad[i].Triggers.Left < 0.5f)
 					{

@@ -349,7 +349,7 @@ namespace RalvaVel.Core
 
             // Begin the drawing of Bgs that should be transformed to the screen
             // These will now be transformed using the Camera matrix.
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None, m_Camera.Matrix);
+            batch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
 
             m_LevelManager.DrawBG(gameTime, Globals.g.SpriteBatch);
 
@@ -357,7 +357,7 @@ namespace RalvaVel.Core
 
             pManager.Draw(false, m_Camera.Matrix);
 
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None, m_Camera.Matrix);
+            batch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
 
             if (Player != null) { Player.Draw(gameTime); }
 
@@ -377,7 +377,7 @@ namespace RalvaVel.Core
             batch.End();
             pManager.Draw(true, m_Camera.Matrix);
             // Begin the spritebatch again
-            batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None, m_Camera.Matrix);
+            batch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, null, null, m_Camera.Matrix);
 
             m_LevelManager.DrawOverlay(gameTime, batch);
 
@@ -403,7 +403,7 @@ namespace RalvaVel.Core
             // runs. They use a batch with no camera matrix, so they stay fixed to the screen.
             if (m_courseComplete == false && choosenClass == true)
             {
-                batch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                batch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
                 DrawTimer(gameTime);
                 DrawTargetsLeft();
                 m_Radar.Draw(Globals.g.SpriteBatch);

@@ -119,11 +119,10 @@ namespace RalvaVel.Levels
             // The wave phase advances five units per second of game time, so 2 seconds gives 10.
             waterShader.Parameters["Timer"].SetValue((float)gameTime.TotalGameTime.TotalSeconds*5);
 
-            // Immediate sort mode draws each sprite at its Draw call, so the shader pass begun
-            // next applies to them.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, matrix);
-            waterShader.Begin();
-            waterShader.CurrentTechnique.Passes[0].Begin();
+            // Immediate sort mode draws each sprite at its Draw call, so the shader pass applied
+            // after Begin draws them.
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend, null, null, null, null, matrix);
+            waterShader.CurrentTechnique.Passes[0].Apply();
 
             spriteBatch.Draw(m_Water, new Vector2(0, 2555f), Color.White);
             // With the origin at the texture's right edge and a horizontal flip, this mirrored
@@ -131,8 +130,6 @@ namespace RalvaVel.Levels
             spriteBatch.Draw(m_Water, new Vector2(4096f, 2555f), null, Color.White, 0, new Vector2(m_Water.Width, 0), 1f, SpriteEffects.FlipHorizontally, 0);
 
             spriteBatch.End();
-            waterShader.CurrentTechnique.Passes[0].End();
-            waterShader.End();
         }
 
         protected override void CreatePlatforms()

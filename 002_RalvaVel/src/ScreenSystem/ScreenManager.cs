@@ -266,7 +266,7 @@ namespace RalvaVel.ScreenSystem
             // draws no shade.
             Globals.g.SpriteBatch.Draw(blankTexture,
                                    new Rectangle(0, 0, viewport.Width, viewport.Height),
-                                   new Color(0, 0, 0, (byte)alpha));
+                                   new Color(0, 0, 0, (int)(byte)alpha));
 
             Globals.g.SpriteBatch.End();
         }

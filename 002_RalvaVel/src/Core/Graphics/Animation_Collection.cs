@@ -612,11 +612,11 @@ namespace RalvaVel.Core.Graphics
             else if (State == AnimationState.Run)
             {
                 State = AnimationState.RunShoot;
-                // The frame is copied onto the run-attack animation before it is played. The
-                // unlock clears any lock left from a jump or fall, so the body loops with the
-                // legs.
-                m_animRunningAttackBody.FrameIndex = m_animRunFeet.FrameIndex;
+                // The frame is copied onto the run-attack animation after it is played, since a
+                // newly played animation starts at its first frame. The unlock clears any lock
+                // left from a jump or fall, so the body loops with the legs.
                 m_animBodyControl.PlayAnimation(m_animRunningAttackBody);
+                m_animRunningAttackBody.FrameIndex = m_animRunFeet.FrameIndex;
                 m_animBodyControl.Animation.Unlock();
             }
             else if (State == AnimationState.Jump)

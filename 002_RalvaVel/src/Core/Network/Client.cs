@@ -366,7 +366,7 @@ namespace RalvaVel.Core.Network
         private void ReadTeamInfo(BasePlayer player)
         {
             int Input = PacketReader.ReadByte();
-            if (Input != (int)player.Team && player.Team != GameManager.Team.T_00)
+            if (Input != (int)player.Team && player.Team != GameManager.Team.None)
                 g.GameManager.FeedBackList.Add(new SessionFeedback(player.GamerTag, "Swapped team", Color.LightYellow));
             player.Team = (GameManager.Team)Input;
         }

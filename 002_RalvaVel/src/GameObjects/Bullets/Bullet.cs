@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics;
-using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Collisions;
 using RalvaVel.Core;
 using RalvaVel.GameObjects.Players;
@@ -85,8 +84,7 @@ namespace RalvaVel.GameObjects.Bullets
             this.Position = position;
             this.Direction = direction;
             this.Owner = owner;
-            // m_emitter is never assigned in this class, so this line needs Emitter to be set
-            // before construction. Otherwise it throws.
+            // m_emitter is a value, so it can take its owner here without being created first.
             m_emitter.Owner = this.Owner;
             // Load reads Owner and Radius, so both must be assigned before this call. Position
             // must also be set, because it becomes the body position.
@@ -199,7 +197,7 @@ namespace RalvaVel.GameObjects.Bullets
         /// <param name="gameTime"></param>
         public override void Draw(GameTime gameTime)
         {
-            Globals.g.SpriteBatch.Draw(Texture, theBody.Position, null, Microsoft.Xna.Framework.Graphics.Color.White,
+            Globals.g.SpriteBatch.Draw(Texture, theBody.Position, null, Color.White,
                                             theBody.Rotation, new Vector2(Radius, Radius), 1, SpriteEffects.None, 0.5f);
         }
         #endregion

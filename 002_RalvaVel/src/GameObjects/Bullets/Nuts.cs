@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using RalvaVel.Core;
 using RalvaVel.Core.Graphics;
-using FarseerGames.FarseerPhysics.Dynamics;
 using RalvaVel.GameObjects.Players;
 using RalvaVel.Core.SoundEngine;
 

@@ -17,7 +17,7 @@ namespace RalvaVel.GameObjects.Bullets
         /// Replaced in the constructor by the flying or ground lifetime.
         /// </summary>
         float m_LifeTimerMax = 0.2f;
-        Color color = new Color(Microsoft.Xna.Framework.Graphics.Color.White, 255);
+        Color color = new Color(Color.White, 255);
         private int m_Alpha = 255;
 
 

@@ -3,7 +3,6 @@ using RalvaVel.Core.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RalvaVel.Core;
 using XMLreader;
-using FarseerGames.FarseerPhysics.Factories;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 

@@ -326,7 +326,7 @@ namespace RalvaVel.GameObjects.Players
 			            else
 			            {
 			                ArmVector = Input.GetRightThumbStickVector(controllingPlayer, out ignoreMe);
-							t = Input.IsNewTriggerPressed(0,controllingPlayer, out ignoreMe);
+							t = Input.IsNewTriggerPressed(Triggers.Left,controllingPlayer, out ignoreMe);
 				
 				        	if (t > 0.5f)
 							{

@@ -63,7 +63,7 @@ namespace RalvaVel.ScreenSystem.Networking
             GetMenuItemText(availableSession);
 
             // play server found sound
-            Globals.g.Game.AudioCaller.SFX_Network_foundserver(SoundEngine.StateController.start);
+            Globals.g.Game.AudioCaller.SFX_Network_foundserver(Core.SoundEngine.StateController.start);
 
             this.availableSession = availableSession;
         }

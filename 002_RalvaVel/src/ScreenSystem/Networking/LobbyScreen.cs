@@ -341,7 +341,8 @@ namespace RalvaVel.ScreenSystem.Networking
         }
 
         /// <summary>
-        /// Leaving ends the lobby for this gamer. OnCancel then also runs the base cancel.
+        /// Asks whether to leave; leaving ends the lobby for this gamer. The lobby stays up until
+        /// the player has answered.
         /// </summary>
         void HandleMenuCancel(LocalNetworkGamer gamer)
         {
@@ -419,8 +420,6 @@ namespace RalvaVel.ScreenSystem.Networking
         protected override void OnCancel(PlayerIndex playerIndex)
         {
             HandleMenuCancel(networkSession.LocalGamers[0]);
-
-            base.OnCancel(playerIndex);
         }
 
         #region Draw

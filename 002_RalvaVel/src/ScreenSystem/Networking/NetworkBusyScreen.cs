@@ -131,7 +131,7 @@ namespace RalvaVel.ScreenSystem.Networking
 
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, (byte)TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Animate the dots after the busy text
             this.loadAnimationTimer += gameTime.ElapsedGameTime;
@@ -153,7 +153,7 @@ namespace RalvaVel.ScreenSystem.Networking
             DrawInterface(gameTime, spriteBatch, font, viewport);
 
             // Draw the animations and the text.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
             Animations.Draw(gameTime,
                             RalvaVel.Globals.g.SpriteBatch,

@@ -56,7 +56,7 @@ namespace RalvaVel.ScreenSystem.Screens
 
             // This blend mode ignores alpha, so the fade comes from darkening the RGB tint toward
             // black.
-            g.SpriteBatch.Begin(SpriteBlendMode.None);
+            g.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
             g.SpriteBatch.Draw(backgroundTexture, fullscreen, new Color(fade, fade, fade));
             g.SpriteBatch.End();
         }

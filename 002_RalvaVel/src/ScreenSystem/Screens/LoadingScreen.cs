@@ -125,7 +125,8 @@ namespace RalvaVel.ScreenSystem.Screens
                 // of all the data it might need.
 
 
-                graphicsDevice = screenManager.GraphicsDevice;
+                // graphicsDevice stays null: MonoGame's OpenGL device can only be used on the game's
+                // thread, so the worker updates the animation and the session but draws nothing.
                 System.IServiceProvider ser = screenManager.Game.Services;
                 networkSession = (NetworkSession)
                     ser.GetService(typeof(NetworkSession));
@@ -241,7 +242,7 @@ namespace RalvaVel.ScreenSystem.Screens
             {
                 // Drawing goes to the off-screen target first, then the target is scaled by
                 // ScreenScale onto the back buffer.
-                g.Game.GraphicsDevice.SetRenderTarget(0, g.Game.RenderTarget);
+                g.Game.GraphicsDevice.SetRenderTarget(g.Game.RenderTarget);
                 g.Game.GraphicsDevice.Clear(Color.Black);
 
                 SpriteBatch spriteBatch = g.SpriteBatch;
@@ -254,7 +255,7 @@ namespace RalvaVel.ScreenSystem.Screens
                 Vector2 position = (viewportSize - textSize) / 2;
                 position += new Vector2(0, LoadingAnimation.Animation_Run_Feet.FrameHeight / 2f + 10f);
 
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
                 loadAnimationTimer += gameTime.ElapsedGameTime;
                 // Five dots are added per second, cycling from 0 to 9. For example, at 2.3 s, 11
@@ -262,7 +263,7 @@ namespace RalvaVel.ScreenSystem.Screens
                 int dotcount = ((int)(loadAnimationTimer.TotalSeconds * 5)) % 10;
                 message += new string('.', dotcount);
                 Vector2 animationPosition = new Vector2(g.ScreenView.Width / 2, g.ScreenView.Height / 2);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
                 LoadingAnimation.Draw(gameTime, g.SpriteBatch, animationPosition, 0,
                          1, SpriteEffects.None, color, 0);
@@ -271,18 +272,18 @@ namespace RalvaVel.ScreenSystem.Screens
                 spriteBatch.DrawString(font, message, position + Vector2.One, Color.Black, 0, Vector2.Zero, 1, SpriteEffects.None, 1);
                 spriteBatch.DrawString(font, message, position, color, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
                 spriteBatch.End();
-                g.Game.GraphicsDevice.SetRenderTarget(0, null);
+                g.Game.GraphicsDevice.SetRenderTarget(null);
                 g.Game.GraphicsDevice.Clear(Color.Black);
-                g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                g.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
                 g.SpriteBatch.Draw(
-                    g.Game.RenderTarget.GetTexture(),
+                    g.Game.RenderTarget,
                     new Vector2(g.ScreenView.Width * 0.5f, g.ScreenView.Height * 0.5f),
                     null,
                     Color.White,
                     0f,
                     new Vector2(
-                        g.Game.RenderTarget.GetTexture().Width * 0.5f,
-                        g.Game.RenderTarget.GetTexture().Height * 0.5f),
+                        g.Game.RenderTarget.Width * 0.5f,
+                        g.Game.RenderTarget.Height * 0.5f),
                     g.settings.ScreenScale,
                     SpriteEffects.None,
                     1);
@@ -334,8 +335,7 @@ namespace RalvaVel.ScreenSystem.Screens
             // 3,000,000, a delta of 100,000 gives 333,333 ticks, about 33 ms.
             TimeSpan elapsedTimeSpan = TimeSpan.FromTicks(timeDelta * TimeSpan.TicksPerSecond / Stopwatch.Frequency);
 
-            return new GameTime(loadStartTime.TotalRealTime + elapsedTimeSpan,
-                                elapsedTimeSpan, loadStartTime.TotalGameTime +
+            return new GameTime(loadStartTime.TotalGameTime +
                                 elapsedTimeSpan, elapsedTimeSpan);
         }
 

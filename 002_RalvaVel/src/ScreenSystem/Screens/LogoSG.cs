@@ -132,7 +132,7 @@ namespace RalvaVel.ScreenSystem.Screens
             // TransitionAlpha fades the logo in over two seconds and out over half a second.
             byte fade = TransitionAlpha;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             spriteBatch.Draw(Logo, Place, new Color(fade, fade, fade));
 

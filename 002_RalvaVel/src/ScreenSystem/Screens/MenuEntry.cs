@@ -236,8 +236,8 @@ namespace RalvaVel.ScreenSystem.Screens
                         // The dark track is sized by SliderMaxValue, and the bright slider
                         // rectangle is drawn over it. So slider.Width against SliderMaxValue.X is
                         // the filled share: Width 50 against the default 100 fills half.
-                        spriteBatch.Draw(texture, new Rectangle((int)slider.X, (int)slider.Y, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, screen.TransitionAlpha));
-                        spriteBatch.Draw(texture, slider, new Color(255, 0, 0, screen.TransitionAlpha));
+                        spriteBatch.Draw(texture, new Rectangle((int)slider.X, (int)slider.Y, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, (int)screen.TransitionAlpha));
+                        spriteBatch.Draw(texture, slider, new Color(255, 0, 0, (int)screen.TransitionAlpha));
                     }
                     else
                     {
@@ -246,10 +246,10 @@ namespace RalvaVel.ScreenSystem.Screens
                         // it, 5 px above position.Y, and slider.Y is not used.
                         Vector2 temp = new Vector2(slider.X + position.X, slider.Y);
                         spriteBatch.Draw(texture,
-                            new Rectangle((int)temp.X - (int)sliderMaxValue.X, ((int)position.Y) - 5, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, screen.TransitionAlpha));
+                            new Rectangle((int)temp.X - (int)sliderMaxValue.X, ((int)position.Y) - 5, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, (int)screen.TransitionAlpha));
 
                         spriteBatch.Draw(texture,
-                            new Rectangle((int)temp.X - (int)sliderMaxValue.X, ((int)position.Y) - 5, slider.Width, slider.Height), new Color(255, 0, 0, screen.TransitionAlpha));
+                            new Rectangle((int)temp.X - (int)sliderMaxValue.X, ((int)position.Y) - 5, slider.Width, slider.Height), new Color(255, 0, 0, (int)screen.TransitionAlpha));
                     }
                 }
                 else
@@ -257,7 +257,7 @@ namespace RalvaVel.ScreenSystem.Screens
                     // Without a slider the texture is an icon, centred 300 px to the right of the
                     // entry position.
                     origin = new Vector2(texture.Width / 2, texture.Height / 2);
-                    spriteBatch.Draw(texture, position + new Vector2(300, 0), null, new Color(255, 255, 255, screen.TransitionAlpha), 0, origin, Vector2.One, SpriteEffects.None, 0);
+                    spriteBatch.Draw(texture, position + new Vector2(300, 0), null, new Color(255, 255, 255, (int)screen.TransitionAlpha), 0, origin, Vector2.One, SpriteEffects.None, 0);
                 }
             }
             

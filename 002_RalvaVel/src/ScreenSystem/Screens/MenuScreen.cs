@@ -295,7 +295,7 @@ namespace RalvaVel.ScreenSystem.Screens
             Vector2 titleOrigin = font.MeasureString(menuTitle) * .5f;
             titlePosition += titleOrigin;
 
-            Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
 
             float titleScale = 1.25f;
 

@@ -7,6 +7,8 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
+using Video = Stubs.Media.Video;
+using VideoPlayer = Stubs.Media.VideoPlayer;
 
 namespace RalvaVel.Core.ScreenSystem.Screens
 {
@@ -30,7 +32,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // pixels above the bottom edge and is 150 pixels tall, so it ends 25 pixels above the
             // bottom.
             m_trailer = Globals.g.Game.Content.Load<Video>("Video/trailer");
-            m_VideoPlayer = new VideoPlayer();
+            m_VideoPlayer = new VideoPlayer(Globals.g.Game.GraphicsDevice);
             m_bgRec = new Rectangle(0,
                                   Globals.g.ScreenView.Height - 175,
                                   Globals.g.ScreenView.Width,
@@ -89,9 +91,8 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // With BackToFront sorting, a higher layer depth is drawn first. The video at 1 is
             // behind the band at 0.6, which is behind the borders at 0.55, the text shadows at 0.5
             // and the text at 0.
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                                        SpriteSortMode.BackToFront,
-                                        SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront,
+                                        BlendState.AlphaBlend);
 
             Globals.g.SpriteBatch.Draw(m_bgTex,
                                        m_bgRec,

@@ -60,7 +60,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // The preview opens on the squirrel. It uses the same head value plus one that the
             // Light class gets when chosen, so the preview matches the spawned character.
             m_Selected = new Animation_Collection(0.0f, 1, (Globals.g.settings.SquirrelPlayerHead + 1));
-            m_Selected.PlayAnimation("idle");
+            m_Selected.PlayAnimation("idle", false, false);
 
             m_Light = new MenuEntry("Squirrel");
             m_Medium = new MenuEntry("Bear");
@@ -98,19 +98,19 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             {
                 m_Description = m_dLight;
                 m_Selected = new Animation_Collection(0.0f, 1, (Globals.g.settings.SquirrelPlayerHead + 1));
-                m_Selected.PlayAnimation("idle");
+                m_Selected.PlayAnimation("idle", false, false);
             }
             else if (m_Medium.IsSelected && !m_Medium.PreSelected)
             {
                 m_Description = m_dMedium;
                 m_Selected = new Animation_Collection(0.0f, 2, (Globals.g.settings.BearPlayerHead + 1));
-                m_Selected.PlayAnimation("idle");
+                m_Selected.PlayAnimation("idle", false, false);
             }
             else if (m_Heavy.IsSelected && !m_Heavy.PreSelected)
             {
                 m_Description = m_dHeavy;
                 m_Selected = new Animation_Collection(0.0f, 3, (Globals.g.settings.TigerPlayerHead + 1));
-                m_Selected.PlayAnimation("idle");
+                m_Selected.PlayAnimation("idle", false, false);
             }
             // The preview advances every Update, even while another screen has focus.
             m_Selected.Update(gameTime);
@@ -134,15 +134,15 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // At a screen height of 720 the description's top-left is (430, 210).
             Vector2 descriptionPosition = new Vector2(430,Globals.g.ScreenView.Height * 0.5f - 150.0f);
             
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
             // A black copy offset one pixel right and down gives the header a shadow.
             spriteBatch.DrawString(Globals.g.MenuFont28, header, titlePosition + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, titleOrigin, 1f, SpriteEffects.None,0.1f);
             // Header Text
             spriteBatch.DrawString(Globals.g.MenuFont28, header, titlePosition, new Color(Color.White, TransitionAlpha), 0, titleOrigin, 1f, SpriteEffects.None, 0);
             //Draw current class animation
-            m_Selected.Draw(gameTime, Globals.g.SpriteBatch, new Vector2(150, 360), 0, 1, SpriteEffects.None, new Color(255, 255, 255, (byte)TransitionAlpha), 0);
+            m_Selected.Draw(gameTime, Globals.g.SpriteBatch, new Vector2(150, 360), 0, 1, SpriteEffects.None, new Color(255, 255, 255, (int)TransitionAlpha), 0);
             //Class description
-            Globals.g.SpriteBatch.DrawString(Globals.g.MenuFont20, m_Description, descriptionPosition, new Color(255, 255, 255, (byte)TransitionAlpha), 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
+            Globals.g.SpriteBatch.DrawString(Globals.g.MenuFont20, m_Description, descriptionPosition, new Color(255, 255, 255, (int)TransitionAlpha), 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
             Globals.g.SpriteBatch.End();
             // Draws the menu
             base.Draw(gameTime);

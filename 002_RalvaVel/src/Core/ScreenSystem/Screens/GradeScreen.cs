@@ -70,7 +70,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             Rectangle m_borderRec = new Rectangle(Globals.g.ScreenView.X, Globals.g.ScreenView.Height / 4 - 20 - m_Border.Height / 2, Globals.g.ScreenView.Width, m_Border.Height);
 
             // Draw borders
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
 
             Globals.g.SpriteBatch.Draw(m_Border, m_borderRec, null, Color.White, 0, Vector2.Zero, SpriteEffects.None, 0);

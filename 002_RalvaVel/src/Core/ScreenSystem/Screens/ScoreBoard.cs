@@ -68,7 +68,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
 
             // BackToFront sorting means the black shadow text at depth .1 is drawn behind the
             // coloured text at depth 0, whatever order the calls come in.
-            Globals.g.SpriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.BackToFront, SaveStateMode.None);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Additive);
 
             Globals.g.SpriteBatch.Draw(m_Border, borderRec, null, Color.White);
             // Moving by the backing height puts the second border on the bottom edge of the

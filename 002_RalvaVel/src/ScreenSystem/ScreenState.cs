@@ -1,0 +1,13 @@
+namespace RalvaVel.ScreenSystem
+{
+    /// <summary>
+    /// Where a screen is in its transition on or off.
+    /// </summary>
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden
+    }
+}

@@ -1,0 +1,11 @@
+namespace RalvaVel
+{
+    /// <summary>
+    /// The trigger numbers Input.IsNewTriggerPressed takes.
+    /// </summary>
+    public static class Triggers
+    {
+        public const int Left = 0;
+        public const int Right = 1;
+    }
+}

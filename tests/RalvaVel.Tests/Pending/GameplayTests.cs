@@ -1,0 +1,79 @@
+using System;
+using Microsoft.Xna.Framework;
+using FarseerGames.FarseerPhysics;
+using FarseerGames.FarseerPhysics.Collisions;
+using FarseerGames.FarseerPhysics.Dynamics;
+using FarseerGames.FarseerPhysics.Factories;
+using RalvaVel.Core.Graphics;
+using RalvaVel.Globals;
+using RalvaVel.Levels;
+using Xunit;
+
+namespace RalvaVel.Tests
+{
+    public class GameplayTests
+    {
+        // Inside Level_00's right wall (column 7); open air in Level_01, which is 10 columns wide.
+        private static readonly Vector2 SwampWall = new Vector2(3840, 768);
+
+        [Fact]
+        public void ChangeLevelBuildsTheNextLevelAndTakesTheOldGeometryOut()
+        {
+            using (GameCore game = new GameCore())
+            {
+                // The levels need only a graphics device for their art, the simulator and the view.
+                ((IGraphicsDeviceManager)g.Graphics).CreateDevice();
+                g.Game = game;
+                g.ScreenView = new Rectangle(0, 0, 1280, 720);
+                g.PhysicSimulator = new PhysicsSimulator(new Vector2(0, 900));
+                LevelManager levels = new LevelManager(0);
+                Assert.True(Touches(SwampWall));
+
+                levels.ChangeLevel();
+                Assert.Equal(1, levels.ActiveLevel);
+                Assert.True(levels.ChangedLevel);
+                Assert.Equal(new Vector2(1024, 2400), levels.TeamSpawn_Red);
+                Assert.Equal(new Vector2(4096, 2400), levels.TeamSpawn_Blue);
+                Assert.False(Touches(SwampWall));
+
+                levels.ChangeLevel();
+                Assert.Equal(0, levels.ActiveLevel);
+                Assert.Equal(new Vector2(972, 760), levels.TeamSpawn_Red);
+                Assert.True(Touches(SwampWall));
+            }
+        }
+
+        [Fact]
+        public void AnimationControlKeepsThePlayingClipAndStartsANewOneAtItsFirstFrame()
+        {
+            Animation run = new Animation("Run", null, new Point(10, 10), new Point(3, 1), 10, 1, 3, true);
+            Animation idle = new Animation("Idle", null, new Point(10, 10), new Point(3, 1), 10, 1, 3, true);
+            AnimationControl control = new AnimationControl();
+
+            control.PlayAnimation(run);
+            control.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(11)));
+            control.PlayAnimation(run);
+            Assert.Equal(2, control.FrameIndex);
+
+            idle.FrameIndex = 3;
+            control.PlayAnimation(idle);
+            Assert.Same(idle, control.Animation);
+            Assert.Equal(1, control.FrameIndex);
+        }
+
+        // Steps the simulator with a small probe at the point: true if any geom touched it.
+        private static bool Touches(Vector2 point)
+        {
+            Body body = BodyFactory.Instance.CreateCircleBody(g.PhysicSimulator, 5, 1);
+            body.Position = point;
+            body.IgnoreGravity = true;
+            Geom probe = GeomFactory.Instance.CreateCircleGeom(g.PhysicSimulator, body, 5, 5);
+            bool touched = false;
+            probe.OnCollision += (self, other, contacts) => { touched = true; return false; };
+            g.PhysicSimulator.Update(0.01f);
+            g.PhysicSimulator.Remove(probe);
+            g.PhysicSimulator.Remove(body);
+            return touched;
+        }
+    }
+}
