@@ -5,7 +5,7 @@ namespace RalvaVel.Levels
     /// <summary>
     /// "Ruins": ten columns of tiles, the right half mirroring the left (BaseLevel's Level_01
     /// rule). Column 0 and its mirror, column 9, are solid side walls, and the row numbered 6x
-    /// is a dirt floor across the whole level. Platforms climb from the floor in steps of 250
+    /// is a dirt floor across the whole level. Platforms climb from the floor in steps of 200
     /// pixels, which a jump reaches.
     /// </summary>
     public class Level_01 : BaseLevel
@@ -44,16 +44,16 @@ namespace RalvaVel.Levels
         {
             Friction = 0.0f;
 
-            // Positions are platform centres; the Platform/Hitbox textures are 400x40, so each
-            // step's top is 250 above the one below, and the right side mirrors the left about
-            // x 2560.
-            m_PlatformInfo.AddInfo("Rock", new Vector2(1536f, 2330f), 0);
-            m_PlatformInfo.AddInfo("Rock", new Vector2(3584f, 2330f), 0);
-            m_PlatformInfo.AddInfo("Wood", new Vector2(1024f, 2080f), 0);
-            m_PlatformInfo.AddInfo("Wood", new Vector2(2560f, 2080f), 0);
-            m_PlatformInfo.AddInfo("Wood", new Vector2(4096f, 2080f), 0);
-            m_PlatformInfo.AddInfo("Grass", new Vector2(1792f, 1830f), 0);
-            m_PlatformInfo.AddInfo("Grass", new Vector2(3328f, 1830f), 0);
+            // Positions are platform centres; the Platform/Hitbox textures are 400x40. Each step's
+            // top is 200 above the one below and at most 260 to the side, which a jump reaches,
+            // and the right side mirrors the left about x 2560.
+            m_PlatformInfo.AddInfo("Rock", new Vector2(1600f, 2380f), 0);
+            m_PlatformInfo.AddInfo("Rock", new Vector2(3520f, 2380f), 0);
+            m_PlatformInfo.AddInfo("Wood", new Vector2(2100f, 2180f), 0);
+            m_PlatformInfo.AddInfo("Wood", new Vector2(3020f, 2180f), 0);
+            m_PlatformInfo.AddInfo("Grass", new Vector2(2560f, 1980f), 0);
+            m_PlatformInfo.AddInfo("Wood", new Vector2(1900f, 1780f), 0);
+            m_PlatformInfo.AddInfo("Wood", new Vector2(3220f, 1780f), 0);
 
             m_Background = new Background(@"Levels\Level_01\", 1);
 

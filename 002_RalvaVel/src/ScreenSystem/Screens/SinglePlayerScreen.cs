@@ -79,7 +79,10 @@ namespace RalvaVel.ScreenSystem.Screens
             // Shared so that game code can tell when a popup such as the pause menu has focus.
             Globals.g.OtherScreenHasFocus = otherScreenHasFocus;
 
-            Globals.g.spManager.Update(gameTime);
+            // Not while exiting: the next screens are built already (the main menu resets
+            // g.GameType), and the course must not run under another game type.
+            if (IsActive)
+                Globals.g.spManager.Update(gameTime);
 
             // Menu music starts as soon as the exit transition begins.
             if (IsExiting)
