@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using RalvaVel.ScreenSystem;
@@ -64,6 +65,10 @@ namespace RalvaVel.Tests
         public void Dispose()
         {
             Game.Dispose();
+            // MonoGame shuts its OpenAL device down with a game but starts it only once a process:
+            // mark the sound system uninitialized so that the next game opens it again.
+            typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
+                .GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             Environment.SetEnvironmentVariable("RALVAVEL_STORAGE", null);
             try { Directory.Delete(StorageFolder, true); } catch (IOException) { }
         }
