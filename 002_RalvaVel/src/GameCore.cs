@@ -84,7 +84,7 @@ namespace RalvaVel
         {
             Graphics.PreferredBackBufferWidth = 1280;
             Graphics.PreferredBackBufferHeight = 720;
-            Graphics.IsFullScreen = true; // <--- Important to have set to true for 360 
+            Graphics.IsFullScreen = false; // a 1280x720 window (the 360 always ran full screen)
             Graphics.SynchronizeWithVerticalRetrace = true;
 
             IsMouseVisible = false;

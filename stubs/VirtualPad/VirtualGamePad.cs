@@ -61,6 +61,8 @@ namespace Stubs.Input
         delegate int SetVirtualButton(IntPtr joystick, int button, byte value);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         delegate int SetVirtualAxis(IntPtr joystick, int axis, short value);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        delegate void JoystickUpdate();
 
         static T Function<T>(IntPtr library, string name)
         {
@@ -109,6 +111,7 @@ namespace Stubs.Input
         readonly HashSet<Buttons> m_held = new HashSet<Buttons>();
         readonly SetVirtualButton m_setButton;
         readonly SetVirtualAxis m_setAxis;
+        readonly JoystickUpdate m_update;
         readonly IntPtr m_joystick;
 
         #endregion
@@ -116,6 +119,9 @@ namespace Stubs.Input
         public VirtualGamePad(Game game)
             : base(game)
         {
+            // Last of the components: the game's own input readers (the static Input before the
+            // components, InputState in the ScreenManager) then see a change in the same update.
+            UpdateOrder = int.MaxValue;
             IntPtr sdl = SdlLibrary();
 
             VirtualJoystickDesc desc = new VirtualJoystickDesc();
@@ -141,6 +147,7 @@ namespace Stubs.Input
             m_joystick = Function<JoystickOpen>(sdl, "SDL_JoystickOpen")(device);
             m_setButton = Function<SetVirtualButton>(sdl, "SDL_JoystickSetVirtualButton");
             m_setAxis = Function<SetVirtualAxis>(sdl, "SDL_JoystickSetVirtualAxis");
+            m_update = Function<JoystickUpdate>(sdl, "SDL_JoystickUpdate");
             Apply(m_held);
         }
 
@@ -163,6 +170,9 @@ namespace Stubs.Input
                 if (keyboard.IsKeyDown(pair.Key))
                     down.Add(pair.Value);
             Apply(down);
+            // SDL hands the values on at its next joystick update: do it now, so the pad reads
+            // as the keys do in this frame (a screen that takes both would see a press twice).
+            m_update();
             base.Update(gameTime);
         }
 

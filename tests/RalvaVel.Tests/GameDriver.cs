@@ -24,6 +24,8 @@ namespace RalvaVel.Tests
             StorageFolder = storageFolder ?? Path.Combine(Path.GetTempPath(), "ralvavel-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StorageFolder);
             Environment.SetEnvironmentVariable("RALVAVEL_STORAGE", StorageFolder);
+            // A game another test disposed may have shut the sound down as well.
+            ResetSound();
             Game = new GameCore();
             Pad = new VirtualGamePad(Game);
             Game.Components.Add(Pad);
@@ -62,13 +64,21 @@ namespace RalvaVel.Tests
             Frames(3);
         }
 
+        /// <summary>
+        /// MonoGame shuts its OpenAL device down with a game but starts it only once a process:
+        /// mark the sound system uninitialized so that the next game opens it again (an open
+        /// device is kept).
+        /// </summary>
+        static void ResetSound()
+        {
+            typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
+                .GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
-            // MonoGame shuts its OpenAL device down with a game but starts it only once a process:
-            // mark the sound system uninitialized so that the next game opens it again.
-            typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
-                .GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+            ResetSound();
             Environment.SetEnvironmentVariable("RALVAVEL_STORAGE", null);
             try { Directory.Delete(StorageFolder, true); } catch (IOException) { }
         }

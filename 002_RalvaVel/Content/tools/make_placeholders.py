@@ -141,7 +141,7 @@ for level, spec in levels.items():
 # SpriteFonts: (name, size)
 FONTS = [('MenuFont', 18), ('MenuFont16', 16), ('MenuFont20', 20), ('MenuFont24', 24), ('MenuFont28', 28),
          ('MenuFont36', 36), ('FeedbackFont', 14), ('StatsFont', 14), ('NameFont', 12), ('diagnosticFont', 10),
-         ('xboxFont', 24)]
+         ('xboxFont', 48)]
 SPRITEFONT = '''<?xml version="1.0" encoding="utf-8"?>
 <!-- Placeholder font: DejaVu Sans (Debian fonts-dejavu-core), ASCII 32-126. -->
 <XnaContent xmlns:Graphics="Microsoft.Xna.Framework.Content.Pipeline.Graphics">

@@ -13,10 +13,12 @@ namespace RalvaVel.Tests
     public class FrontEndTests : IDisposable
     {
         readonly string m_Folder = Path.Combine(Path.GetTempPath(), "ralvavel-settings-" + Guid.NewGuid());
+        readonly string m_OldStorage = Environment.GetEnvironmentVariable("RALVAVEL_STORAGE");
 
         public void Dispose()
         {
             g.StorageDevice = null;
+            Environment.SetEnvironmentVariable("RALVAVEL_STORAGE", m_OldStorage);
             if (Directory.Exists(m_Folder))
                 Directory.Delete(m_Folder, true);
         }
