@@ -93,7 +93,9 @@ namespace RalvaVel.ScreenSystem.Networking
                 if (Globals.g.GameType == GameType.MultiPlayer)
                     Globals.g.Game.AudioCaller.music_menu(StateController.start);
 
-                LoadingScreen.Load(m_ScreenManager, false, null, new BackgroundScreen(), new MainMenuScreen(),
+                // The menu listens to the pad that plays, as StartUpScreen opened it: Host and
+                // Find make the session with the gamer signed in on that pad.
+                LoadingScreen.Load(m_ScreenManager, false, Globals.g.ControllingPlayer, new BackgroundScreen(), new MainMenuScreen(),
                     new MessageBoxScreen(m_EndMessage, false));
             }
         }
@@ -148,7 +150,7 @@ namespace RalvaVel.ScreenSystem.Networking
             confirmBox.Accepted += (sender, e) =>
             {
                 component.Close();
-                LoadingScreen.Load(screenManager, false, null, new BackgroundScreen(), new MainMenuScreen());
+                LoadingScreen.Load(screenManager, false, Globals.g.ControllingPlayer, new BackgroundScreen(), new MainMenuScreen());
             };
 
             screenManager.AddScreen(confirmBox, playerIndex);
@@ -195,7 +197,7 @@ namespace RalvaVel.ScreenSystem.Networking
                 NetworkSession session = endJoin(asyncResult);
 
                 Create(screenManager, session);
-                screenManager.AddScreen(new LobbyScreen(session), null);
+                screenManager.AddScreen(new LobbyScreen(session), playerIndex);
                 return true;
             }
             catch (Exception exception)

@@ -149,8 +149,9 @@ namespace RalvaVel.ScreenSystem.Screens
                 // Create a component to manage the session, then add it to the game.
                 NetworkSessionComponent.Create(ScreenManager, networkSession);
 
-                // Go to the lobby screen.
-                ScreenManager.AddScreen(new LobbyScreen(networkSession), null);
+                // Go to the lobby screen, played from this menu's pad: the keyboard would
+                // otherwise press every button twice, as the virtual pad and as another player.
+                ScreenManager.AddScreen(new LobbyScreen(networkSession), ControllingPlayer);
             }
             catch (Exception exception)
             {
