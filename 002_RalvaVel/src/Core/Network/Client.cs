@@ -215,7 +215,7 @@ namespace RalvaVel.Core.Network
         private void WriteClassInfo(LocalNetworkGamer gamer, BasePlayer player)
         {
             PacketWriter.Write((byte)Protocol.Classinfo);
-            PacketWriter.Write((byte)player.CurrentClass.ClassType);
+            PacketWriter.Write((byte)(player.CurrentClass.ClassType + 1));  // ChangeCurrentClass takes 1 to 3
             PacketWriter.Write((byte)player.CurrentClass.Head);
         }
         #endregion

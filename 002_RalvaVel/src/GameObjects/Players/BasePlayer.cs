@@ -1114,8 +1114,8 @@ namespace RalvaVel.GameObjects.Players
             else
             {
                 // Choosing the same class keeps the existing bodies. Only a Medium then reloads
-                // its animation when the head changes.
-                if ((int)CurrentClass.ClassType != classtype)
+                // its animation when the head changes. Class ids are the ClassType plus one.
+                if ((int)CurrentClass.ClassType + 1 != classtype)
                 {
                     ChangeClass(classtype, theHead);
                 }
@@ -1128,6 +1128,7 @@ namespace RalvaVel.GameObjects.Players
                 if (theHead != CurrentClass.Head)
                 {
                     ((Medium)CurrentClass).reloadAnimation(theHead);
+                    CurrentClass.Head = theHead;
                 }
             }
         }
