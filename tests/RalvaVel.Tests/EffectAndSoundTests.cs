@@ -54,6 +54,8 @@ namespace RalvaVel.Tests
         [Fact]
         public void SoundBankGivesAPlayableCueWithTheVariablesTheGameSets()
         {
+            // A game that another test disposed may have shut the sound down.
+            GameDriver.ResetSound();
             using (var engine = new AudioEngine("Content/Sound.xgs"))
             using (var waves = new WaveBank(engine, "Content/wavebank.xwb"))
             using (var sounds = new SoundBank(engine, "Content/soundbank.xsb"))

@@ -69,7 +69,7 @@ namespace RalvaVel.Tests
         /// mark the sound system uninitialized so that the next game opens it again (an open
         /// device is kept).
         /// </summary>
-        static void ResetSound()
+        internal static void ResetSound()
         {
             typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
                 .GetField("_systemState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
