@@ -333,7 +333,7 @@ namespace RalvaVel.Core
                     if (Input.IsNewButtonPressed(Buttons.A, Player.ControllingPlayer, out thePlayer) ||
                         Input.IsNewButtonPressed(Buttons.B, Player.ControllingPlayer, out thePlayer))
                     {
-                        LoadingScreen.Load(Globals.g.ScreenManager, false, null, new BackgroundScreen(), new MainMenuScreen());
+                        LoadingScreen.Load(Globals.g.ScreenManager, false, Globals.g.ControllingPlayer, new BackgroundScreen(), new MainMenuScreen());
                     }
                 }
             }

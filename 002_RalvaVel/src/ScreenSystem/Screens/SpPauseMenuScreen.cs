@@ -30,7 +30,7 @@ namespace RalvaVel.ScreenSystem.Screens
             // The loading screen closes every screen, the course included, and brings back the
             // main menu; SinglePlayerScreen restarts the menu music as it exits.
             Globals.g.GamePaused = false;
-            LoadingScreen.Load(ScreenManager, false, null, new BackgroundScreen(), new MainMenuScreen());
+            LoadingScreen.Load(ScreenManager, false, Globals.g.ControllingPlayer, new BackgroundScreen(), new MainMenuScreen());
         }
 
         public override void Draw(GameTime gameTime)
