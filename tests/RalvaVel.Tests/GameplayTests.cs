@@ -64,13 +64,19 @@ namespace RalvaVel.Tests
         // Steps the simulator with a small probe at the point: true if any geom touched it.
         private static bool Touches(Vector2 point)
         {
+            return Touches(point, () => g.PhysicSimulator.Update(0.01f));
+        }
+
+        // A small probe at the point over the step given: true if any geom touched it.
+        internal static bool Touches(Vector2 point, Action step)
+        {
             Body body = BodyFactory.Instance.CreateCircleBody(g.PhysicSimulator, 5, 1);
             body.Position = point;
             body.IgnoreGravity = true;
             Geom probe = GeomFactory.Instance.CreateCircleGeom(g.PhysicSimulator, body, 5, 5);
             bool touched = false;
             probe.OnCollision += (self, other, contacts) => { touched = true; return false; };
-            g.PhysicSimulator.Update(0.01f);
+            step();
             g.PhysicSimulator.Remove(probe);
             g.PhysicSimulator.Remove(body);
             return touched;

@@ -2,9 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using FarseerGames.FarseerPhysics.Collisions;
-using FarseerGames.FarseerPhysics.Dynamics;
-using FarseerGames.FarseerPhysics.Factories;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -300,16 +297,7 @@ namespace RalvaVel.Tests
         // Steps the match a frame with a small probe at the point: true if any geom touched it.
         bool Touches(Vector2 point)
         {
-            Body body = BodyFactory.Instance.CreateCircleBody(g.PhysicSimulator, 5, 1);
-            body.Position = point;
-            body.IgnoreGravity = true;
-            Geom probe = GeomFactory.Instance.CreateCircleGeom(g.PhysicSimulator, body, 5, 5);
-            bool touched = false;
-            probe.OnCollision += (self, other, contacts) => { touched = true; return false; };
-            Frames(2);
-            g.PhysicSimulator.Remove(probe);
-            g.PhysicSimulator.Remove(body);
-            return touched;
+            return GameplayTests.Touches(point, () => Frames(2));
         }
     }
 }
