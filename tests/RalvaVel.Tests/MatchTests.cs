@@ -270,8 +270,9 @@ namespace RalvaVel.Tests
         {
             g.GameManager.RedScore = 3;
             RunUntil(() => m_SeenRed == 3);
-            g.GameManager.GameTimer = 0.1f;
-            RunUntil(() => Screen<ScoreBoard>() != null);
+            // The host reads its own server packets too, so one sent before the change can still
+            // bring the old time back: hold the clock at 0.1 s at most until the round ends.
+            RunUntil(() => Screen<ScoreBoard>() != null, () => g.GameManager.GameTimer = Math.Min(g.GameManager.GameTimer, 0.1f));
             RunUntil(() => g.GameManager.LevelManager.ActiveLevel == 1);
             Assert.Equal(0, g.GameManager.RedScore);
             Assert.Equal(300, g.GameManager.GameTimer, 0);
