@@ -175,12 +175,7 @@ namespace RalvaVel
 
 
             input.Update(gameTime);
-            // The feed is walked backwards so an Update that removes its own entry from the list
-            // does not skip the next one.
-            for (int i = FeedBackList.Count -1 ; i >= 0; i--)
-            {
-                FeedBackList[i].Update(gameTime);
-            }
+            UpdateFeedBack(gameTime);
 
             if (Globals.g.StorageDevice != null)
             {
@@ -258,7 +253,17 @@ namespace RalvaVel
             Globals.g.SpriteBatch.End();
         }
 
-        private void DrawFeedBack(GameTime gameTime)
+        internal void UpdateFeedBack(GameTime gameTime)
+        {
+            // The feed is walked backwards so an Update that removes its own entry from the list
+            // does not skip the next one.
+            for (int i = FeedBackList.Count -1 ; i >= 0; i--)
+            {
+                FeedBackList[i].Update(gameTime);
+            }
+        }
+
+        internal void DrawFeedBack(GameTime gameTime)
         {
             for (int i = FeedBackList.Count - 1; i >= 0; i--)
             {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using RalvaVel.Core;
 
@@ -30,21 +29,13 @@ namespace RalvaVel.ScreenSystem.Networking
 
         public void Update(GameTime gameTime)
         {
-            List<Feedback> feed = Globals.g.Game.FeedBackList;
-            for (int i = feed.Count - 1; i >= 0; i--)
-            {
-                feed[i].Update(gameTime);
-            }
+            Globals.g.Game.UpdateFeedBack(gameTime);
         }
 
         public void Draw(GameTime gameTime)
         {
-            List<Feedback> feed = Globals.g.Game.FeedBackList;
             Globals.g.SpriteBatch.Begin();
-            for (int i = feed.Count - 1; i >= 0; i--)
-            {
-                feed[i].Draw(gameTime, Globals.g.SpriteBatch, feed.Count - i - 1);
-            }
+            Globals.g.Game.DrawFeedBack(gameTime);
             Globals.g.SpriteBatch.End();
         }
     }
