@@ -85,8 +85,6 @@ namespace Microsoft.Xna.Framework.Net
         NetworkSessionJoinError? m_Refused;
         SignedInGamer m_Joiner;
 
-        static AvailableNetworkSession s_Invited;
-
         #endregion
 
         /// <summary>
@@ -116,7 +114,7 @@ namespace Microsoft.Xna.Framework.Net
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
         /// <summary>
-        /// No invitations reach these machines; only a test raises this (see AcceptInvite).
+        /// No invitations reach these machines: it is never raised.
         /// </summary>
         public static event EventHandler<InviteAcceptedEventArgs> InviteAccepted;
 
@@ -220,35 +218,18 @@ namespace Microsoft.Xna.Framework.Net
         }
 
         /// <summary>
-        /// Joins the session of the last accepted invitation.
+        /// Would join the session of an accepted invitation; none reach these machines.
         /// </summary>
         public static IAsyncResult BeginJoinInvited(IEnumerable<SignedInGamer> localGamers, AsyncCallback callback, object asyncState)
         {
-            SignedInGamer gamer = FirstGamer(localGamers);
-            AvailableNetworkSession invited = s_Invited;
-            return Begin(() =>
-            {
-                if (invited == null)
-                    throw new NetworkSessionJoinException(NetworkSessionJoinError.SessionNotFound);
-                return Join(invited, gamer);
-            }, callback, asyncState);
+            FirstGamer(localGamers);
+            return Begin<NetworkSession>(() => throw new NetworkSessionJoinException(NetworkSessionJoinError.SessionNotFound),
+                callback, asyncState);
         }
 
         public static NetworkSession EndJoinInvited(IAsyncResult result)
         {
             return End<NetworkSession>(result);
-        }
-
-        /// <summary>
-        /// Accepts an invitation to a session on behalf of a gamer, raising InviteAccepted. Nothing
-        /// sends invitations here: only tests call this.
-        /// </summary>
-        internal static void AcceptInvite(SignedInGamer gamer, AvailableNetworkSession session)
-        {
-            s_Invited = session;
-            EventHandler<InviteAcceptedEventArgs> handler = InviteAccepted;
-            if (handler != null)
-                handler(null, new InviteAcceptedEventArgs(gamer, session));
         }
 
         static SignedInGamer FirstGamer(IEnumerable<SignedInGamer> gamers)
@@ -310,18 +291,19 @@ namespace Microsoft.Xna.Framework.Net
                 byte[] buffer = new byte[65536];
                 Stopwatch clock = Stopwatch.StartNew();
                 int probes = 0, first = FirstPort;
+                IPAddress address = Address;
                 while (clock.ElapsedMilliseconds < FindTime)
                 {
                     if (probes < FindProbes && clock.ElapsedMilliseconds >= probes * FindProbeInterval)
                     {
                         byte[] probe = Pack(Probe, w => w.Write(Stopwatch.GetTimestamp()));
                         for (int port = first; port < first + PortCount; port++)
-                            socket.SendTo(probe, new IPEndPoint(Address, port));
+                            socket.SendTo(probe, new IPEndPoint(address, port));
                         probes++;
                     }
                     if (!socket.Poll(10000, SelectMode.SelectRead))
                         continue;
-                    EndPoint from = new IPEndPoint(Address, 0);
+                    EndPoint from = new IPEndPoint(address, 0);
                     int count;
                     try
                     {
@@ -470,17 +452,22 @@ namespace Microsoft.Xna.Framework.Net
         {
             m_LocalGamer = local;
             m_LocalGamers = new GamerCollection<LocalNetworkGamer>(new LocalNetworkGamer[] { local });
+            SetRemoteGamers(remote);
+        }
+
+        /// <summary>
+        /// AllGamers is always the local gamer followed by the remote ones.
+        /// </summary>
+        void SetRemoteGamers(IList<NetworkGamer> remote)
+        {
             m_RemoteGamers = new GamerCollection<NetworkGamer>(remote);
-            List<NetworkGamer> all = new List<NetworkGamer>(remote);
-            all.Insert(0, local);
-            m_AllGamers = new GamerCollection<NetworkGamer>(all);
+            m_AllGamers = new GamerCollection<NetworkGamer>(new NetworkGamer[] { m_LocalGamer }.Concat(remote).ToList());
         }
 
         void AddGamer(byte id, string gamertag)
         {
             NetworkGamer gamer = new NetworkGamer(this, id, gamertag, false);
-            m_RemoteGamers = new GamerCollection<NetworkGamer>(m_RemoteGamers.Concat(new[] { gamer }).ToList());
-            m_AllGamers = new GamerCollection<NetworkGamer>(m_AllGamers.Concat(new[] { gamer }).ToList());
+            SetRemoteGamers(m_RemoteGamers.Concat(new[] { gamer }).ToList());
             if (GamerJoined != null)
                 GamerJoined(this, new GamerJoinedEventArgs(gamer));
         }
@@ -491,8 +478,7 @@ namespace Microsoft.Xna.Framework.Net
             if (gamer == null || gamer.IsLocal)
                 return;
             gamer.HasLeftSession = true;
-            m_RemoteGamers = new GamerCollection<NetworkGamer>(m_RemoteGamers.Where(g => g != gamer).ToList());
-            m_AllGamers = new GamerCollection<NetworkGamer>(m_AllGamers.Where(g => g != gamer).ToList());
+            SetRemoteGamers(m_RemoteGamers.Where(g => g != gamer).ToList());
             if (GamerLeft != null)
                 GamerLeft(this, new GamerLeftEventArgs(gamer));
         }
@@ -620,13 +606,14 @@ namespace Microsoft.Xna.Framework.Net
             byte[] buffer = new byte[65536];
             long nextTick = Now;
             Socket socket = m_Socket;
+            IPAddress address = Address;
             while (!m_Closed)
             {
                 try
                 {
                     if (socket.Poll(TickTime * 1000, SelectMode.SelectRead))
                     {
-                        EndPoint from = new IPEndPoint(Address, 0);
+                        EndPoint from = new IPEndPoint(address, 0);
                         int count = socket.ReceiveFrom(buffer, ref from);
                         lock (m_Lock)
                         {

@@ -43,7 +43,6 @@ namespace Microsoft.Xna.Framework.Net
 
     public enum NetworkSessionEndReason
     {
-        ClientSignedOut,
         HostEndedSession,
         RemovedByHost,
         Disconnected,
@@ -98,19 +97,11 @@ namespace Microsoft.Xna.Framework.Net
     }
 
     /// <summary>
-    /// An accepted invitation: the gamer who accepted it and the session it names, which
-    /// NetworkSession.BeginJoinInvited joins.
+    /// An accepted invitation: the gamer who accepted it. No invitations reach these machines.
     /// </summary>
     public class InviteAcceptedEventArgs : EventArgs
     {
-        internal InviteAcceptedEventArgs(SignedInGamer gamer, AvailableNetworkSession session)
-        {
-            Gamer = gamer;
-            Session = session;
-        }
-
         public SignedInGamer Gamer { get; private set; }
-        public AvailableNetworkSession Session { get; private set; }
     }
 
     #endregion
