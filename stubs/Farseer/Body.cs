@@ -146,8 +146,8 @@ namespace FarseerGames.FarseerPhysics.Dynamics.Joints
         {
             Body1 = body1;
             Body2 = body2;
-            m_anchor1 = Rotate(worldAnchor - body1.Position, -body1.Rotation);
-            m_anchor2 = Rotate(worldAnchor - body2.Position, -body2.Rotation);
+            m_anchor1 = Vector2.Rotate(worldAnchor - body1.Position, -body1.Rotation);
+            m_anchor2 = Vector2.Rotate(worldAnchor - body2.Position, -body2.Rotation);
         }
 
         internal override bool Involves(Body body) { return body == Body1 || body == Body2; }
@@ -162,15 +162,10 @@ namespace FarseerGames.FarseerPhysics.Dynamics.Joints
             if (inverse1 + inverse2 == 0)
                 return;
 
-            Vector2 error = Body2.Position + Rotate(m_anchor2, Body2.Rotation)
-                - Body1.Position - Rotate(m_anchor1, Body1.Rotation);
+            Vector2 error = Body2.Position + Vector2.Rotate(m_anchor2, Body2.Rotation)
+                - Body1.Position - Vector2.Rotate(m_anchor1, Body1.Rotation);
             Body1.Position += error * (inverse1 / (inverse1 + inverse2));
             Body2.Position -= error * (inverse2 / (inverse1 + inverse2));
-        }
-
-        private static Vector2 Rotate(Vector2 v, float angle)
-        {
-            return Vector2.Transform(v, Matrix.CreateRotationZ(angle));
         }
     }
 }

@@ -86,7 +86,7 @@ namespace FarseerGames.FarseerPhysics.Collisions
 
         private Vector2 Center
         {
-            get { return m_body.Position + Vector2.Transform(m_offset, Matrix.CreateRotationZ(m_body.Rotation)); }
+            get { return m_body.Position + Vector2.Rotate(m_offset, m_body.Rotation); }
         }
 
         // The rectangle's own x axis; its y axis is (-X.Y, X.X).
@@ -145,12 +145,12 @@ namespace FarseerGames.FarseerPhysics.Collisions
             }
             if (a.IsCircle)
             {
-                bool hit = BoxCircle(b, a, out normal, out depth);
+                bool hit = BoxCircle(b, a, -d, out normal, out depth);
                 normal = -normal;
                 return hit;
             }
             if (b.IsCircle)
-                return BoxCircle(a, b, out normal, out depth);
+                return BoxCircle(a, b, d, out normal, out depth);
 
             // Two rectangles: the axis of least overlap among the four sides.
             depth = float.MaxValue;
@@ -170,11 +170,11 @@ namespace FarseerGames.FarseerPhysics.Collisions
             return true;
         }
 
-        // The normal points from the rectangle to the circle.
-        private static bool BoxCircle(Geom box, Geom circle, out Vector2 normal, out float depth)
+        // d runs from the rectangle's centre to the circle's; the normal points from the rectangle
+        // to the circle.
+        private static bool BoxCircle(Geom box, Geom circle, Vector2 d, out Vector2 normal, out float depth)
         {
             Vector2 x = box.AxisX, y = new Vector2(-x.Y, x.X);
-            Vector2 d = circle.Center - box.Center;
             Vector2 local = new Vector2(Vector2.Dot(d, x), Vector2.Dot(d, y));
             Vector2 nearest = Vector2.Clamp(local, -box.m_halfSize, box.m_halfSize);
 
