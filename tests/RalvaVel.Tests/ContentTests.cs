@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Stubs.Media;
 using XMLreader;
 using Xunit;
 
@@ -104,6 +105,21 @@ namespace RalvaVel.Tests
             xmlClassHeavy heavy = m_Content.Load<xmlClassHeavy>("XML/classHeavy");
             Assert.Equal(1f, heavy.CameraZoom);
             Assert.Equal(15, heavy.ToungeDamage);
+        }
+
+        [Fact]
+        public void TrailerLoadsAndPlaysBlankFrames()
+        {
+            Video trailer = m_Content.Load<Video>("Video/trailer");
+            using (VideoPlayer player = new VideoPlayer(m_Game.GraphicsDevice))
+            {
+                player.IsLooped = true;
+                player.Play(trailer);
+                Assert.Equal(Microsoft.Xna.Framework.Media.MediaState.Playing, player.State);
+
+                Texture2D frame = player.GetTexture();
+                Assert.Equal(new Point(trailer.Width, trailer.Height), new Point(frame.Width, frame.Height));
+            }
         }
     }
 }

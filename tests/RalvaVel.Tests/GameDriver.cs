@@ -19,9 +19,9 @@ namespace RalvaVel.Tests
         public readonly VirtualGamePad Pad;
         public readonly string StorageFolder;
 
-        public GameDriver(string storageFolder = null)
+        public GameDriver()
         {
-            StorageFolder = storageFolder ?? Path.Combine(Path.GetTempPath(), "ralvavel-test-" + Guid.NewGuid().ToString("N"));
+            StorageFolder = Path.Combine(Path.GetTempPath(), "ralvavel-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StorageFolder);
             Environment.SetEnvironmentVariable("RALVAVEL_STORAGE", StorageFolder);
             // A game another test disposed may have shut the sound down as well.

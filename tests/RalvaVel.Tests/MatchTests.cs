@@ -16,6 +16,8 @@ using RalvaVel.ScreenSystem.Networking;
 using RalvaVel.ScreenSystem.Screens;
 using Xunit;
 
+using static RalvaVel.Tests.TestGame;
+
 namespace RalvaVel.Tests
 {
     /// <summary>
@@ -36,13 +38,8 @@ namespace RalvaVel.Tests
 
         public MatchTests()
         {
-            // A port range of its own, so no running game answers this test's searches.
-            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", (40000 + Environment.ProcessId % 20000).ToString());
+            TestGame.SignInWithoutScreens();
             Guide.SetLicenseForTests(false);
-            Guide.ShowSignIn(1, false);
-            g.ControllingPlayer = PlayerIndex.One;
-            foreach (GameScreen screen in g.ScreenManager.GetScreens())
-                g.ScreenManager.RemoveScreen(screen);
 
             // Host Game and a join, as the lobby leaves them, then the lobby's Start Game.
             m_Host = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink,
@@ -50,8 +47,7 @@ namespace RalvaVel.Tests
             NetworkSessionComponent.Create(g.ScreenManager, m_Host);
             string hostTag = m_Host.LocalGamers[0].Gamertag;
             m_Other = NetworkSession.EndJoin(NetworkSession.BeginJoin(NetworkSession.EndFind(NetworkSession.BeginFind(
-                NetworkSessionType.SystemLink, new[] { new SignedInGamer("Other" + Environment.ProcessId, PlayerIndex.Two) },
-                null, null, null)).Single(s => s.HostGamertag == hostTag), null, null));
+                NetworkSessionType.SystemLink, TestGame.OtherGamer(), null, null, null)).Single(s => s.HostGamertag == hostTag), null, null));
             m_OtherGamer = m_Other.LocalGamers[0];
             RunUntil(() => m_Host.AllGamers.Count == 2 && m_Other.AllGamers.Count == 2);
             m_Host.StartGame();
@@ -65,16 +61,9 @@ namespace RalvaVel.Tests
 
         public void Dispose()
         {
-            if (m_Other != null)
-                m_Other.Dispose();
-            foreach (NetworkSessionComponent component in m_Game.Components.OfType<NetworkSessionComponent>().ToArray())
-                m_Game.Components.Remove(component);
-            m_Game.Services.RemoveService(typeof(NetworkSession));
-            m_Host.Dispose();
+            TestGame.EndSystemLink(m_Other);
             foreach (GameScreen screen in g.ScreenManager.GetScreens())
                 g.ScreenManager.RemoveScreen(screen);
-            Guide.SetLicenseForTests(true);
-            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", null);
         }
 
         #region Driving the game and the other machine
@@ -90,11 +79,6 @@ namespace RalvaVel.Tests
         RemotePlayer OtherPlayer
         {
             get { return (RemotePlayer)m_Host.FindGamerById(m_OtherGamer.Id).Tag; }
-        }
-
-        static T Screen<T>() where T : GameScreen
-        {
-            return g.ScreenManager.GetScreens().OfType<T>().LastOrDefault();
         }
 
         void Frames(int count)

@@ -22,10 +22,7 @@ namespace RalvaVel.Tests
         static GameDriver ToMainMenu()
         {
             GameDriver driver = new GameDriver();
-            StartTests.ToTitle(driver);
-            StartTests.SaveSettings(1f);
-            driver.Press(Buttons.Start);
-            Assert.True(driver.RunUntil(() => driver.Screen<MainMenuScreen>() != null, 100));
+            StartTests.ToMainMenu(driver);
             return driver;
         }
 

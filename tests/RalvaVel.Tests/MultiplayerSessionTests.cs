@@ -12,6 +12,8 @@ using RalvaVel.ScreenSystem.Networking;
 using RalvaVel.ScreenSystem.Screens;
 using Xunit;
 
+using static RalvaVel.Tests.TestGame;
+
 namespace RalvaVel.Tests
 {
     /// <summary>
@@ -26,14 +28,8 @@ namespace RalvaVel.Tests
 
         public MultiplayerSessionTests()
         {
-            // A port range of its own, so no running game answers this test's searches.
-            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", (40000 + Environment.ProcessId % 20000).ToString());
-
             // As StartUpScreen leaves it: a profile signed in on pad one, and the main menu.
-            Guide.ShowSignIn(1, false);
-            g.ControllingPlayer = PlayerIndex.One;
-            foreach (GameScreen screen in g.ScreenManager.GetScreens())
-                g.ScreenManager.RemoveScreen(screen);
+            TestGame.SignInWithoutScreens();
             g.ScreenManager.AddScreen(new BackgroundScreen(), null);
             g.ScreenManager.AddScreen(new MainMenuScreen(), PlayerIndex.One);
             TestGame.Frames(2);
@@ -41,28 +37,7 @@ namespace RalvaVel.Tests
 
         public void Dispose()
         {
-            if (m_Other != null)
-                m_Other.Dispose();
-            foreach (NetworkSessionComponent component in m_Game.Components.OfType<NetworkSessionComponent>().ToArray())
-                m_Game.Components.Remove(component);
-            NetworkSession session = GameSession;
-            if (session != null)
-            {
-                m_Game.Services.RemoveService(typeof(NetworkSession));
-                session.Dispose();
-            }
-            Guide.SetLicenseForTests(true);
-            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", null);
-        }
-
-        NetworkSession GameSession
-        {
-            get { return (NetworkSession)m_Game.Services.GetService(typeof(NetworkSession)); }
-        }
-
-        static T Screen<T>() where T : GameScreen
-        {
-            return g.ScreenManager.GetScreens().OfType<T>().LastOrDefault();
+            TestGame.EndSystemLink(m_Other);
         }
 
         void RunUntil(Func<bool> done)
@@ -75,11 +50,6 @@ namespace RalvaVel.Tests
                 if (m_Other != null)
                     m_Other.Update();
             }
-        }
-
-        static SignedInGamer[] OtherGamer()
-        {
-            return new[] { new SignedInGamer("Other" + Environment.ProcessId, PlayerIndex.Two) };
         }
 
         /// <summary>

@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Net;
@@ -20,17 +18,12 @@ namespace RalvaVel.Tests
     /// </summary>
     public class MultiplayerTests : IDisposable
     {
-        static readonly string s_Tag = Environment.ProcessId.ToString();
         readonly NetworkSession m_Host, m_Client;
 
         public MultiplayerTests()
         {
-            m_Host = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink,
-                new[] { new SignedInGamer("MpHost" + s_Tag, PlayerIndex.One) }, 8, 0, null, null, null));
-            AvailableNetworkSession found = NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.SystemLink,
-                new[] { new SignedInGamer("MpClient" + s_Tag, PlayerIndex.Two) }, null, null, null))
-                .Single(s => s.HostGamertag == "MpHost" + s_Tag);
-            m_Client = NetworkSession.EndJoin(NetworkSession.BeginJoin(found, null, null));
+            m_Host = NetworkSessionTests.Host(8);
+            m_Client = NetworkSessionTests.Join(NetworkSessionTests.Find(PlayerIndex.Two));
             PumpUntil(() => m_Host.AllGamers.Count == 2);
         }
 
@@ -43,16 +36,7 @@ namespace RalvaVel.Tests
 
         void PumpUntil(Func<bool> done)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (true)
-            {
-                m_Host.Update();
-                m_Client.Update();
-                if (done())
-                    return;
-                Assert.True(clock.ElapsedMilliseconds < 5000, "timed out");
-                Thread.Sleep(10);
-            }
+            NetworkSessionTests.PumpUntil(done, m_Host, m_Client);
         }
 
         // Players only as the packets use them (Tag, kills and deaths): nothing of the match is built.

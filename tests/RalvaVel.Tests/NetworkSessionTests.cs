@@ -21,25 +21,25 @@ namespace RalvaVel.Tests
             return new[] { new SignedInGamer(name + s_Tag, player) };
         }
 
-        static NetworkSession Host(int maxGamers)
+        internal static NetworkSession Host(int maxGamers)
         {
             return NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink,
                 Gamer("Host", PlayerIndex.One), maxGamers, 0, null, null, null));
         }
 
-        static AvailableNetworkSession Find(PlayerIndex player)
+        internal static AvailableNetworkSession Find(PlayerIndex player)
         {
             AvailableNetworkSessionCollection found = NetworkSession.EndFind(NetworkSession.BeginFind(
                 NetworkSessionType.SystemLink, Gamer("Client" + player, player), null, null, null));
             return found.Single(s => s.HostGamertag == "Host" + s_Tag);
         }
 
-        static NetworkSession Join(AvailableNetworkSession available)
+        internal static NetworkSession Join(AvailableNetworkSession available)
         {
             return NetworkSession.EndJoin(NetworkSession.BeginJoin(available, null, null));
         }
 
-        static void PumpUntil(Func<bool> done, params NetworkSession[] sessions)
+        internal static void PumpUntil(Func<bool> done, params NetworkSession[] sessions)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!done())

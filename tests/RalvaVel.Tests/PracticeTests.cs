@@ -22,10 +22,7 @@ namespace RalvaVel.Tests
         {
             // One update a frame, whatever a frame costs here.
             driver.Game.MaxElapsedTime = driver.Game.TargetElapsedTime;
-            StartTests.ToTitle(driver);
-            StartTests.SaveSettings(1f);
-            driver.Press(Buttons.Start);
-            Assert.True(driver.RunUntil(() => driver.Screen<MainMenuScreen>() != null, 100));
+            StartTests.ToMainMenu(driver);
         }
 
         // Practice on the main menu, and the class that many presses of Down reach.

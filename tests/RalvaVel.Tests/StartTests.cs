@@ -54,16 +54,23 @@ namespace RalvaVel.Tests
             return read;
         }
 
+        /// <summary>
+        /// The title, a settings file saved with the given screen scale, and Start: the main menu.
+        /// </summary>
+        internal static void ToMainMenu(GameDriver driver, float screenScale = 1f)
+        {
+            ToTitle(driver);
+            SaveSettings(screenScale);
+            driver.Press(Buttons.Start);
+            Assert.True(driver.RunUntil(() => driver.Screen<MainMenuScreen>() != null, 100));
+        }
+
         [Fact]
         public void StartWithSavedSettingsReachesTheMainMenu()
         {
             using (GameDriver driver = new GameDriver())
             {
-                ToTitle(driver);
-                SaveSettings(0.9f);
-
-                driver.Press(Buttons.Start);
-                Assert.True(driver.RunUntil(() => driver.Screen<MainMenuScreen>() != null, 100));
+                ToMainMenu(driver, 0.9f);
                 Assert.Null(driver.Screen<ScreenSize>());
                 Assert.Equal(0.9f, g.settings.ScreenScale);
             }

@@ -1,7 +1,13 @@
+using System;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
 using RalvaVel.Globals;
+using RalvaVel.ScreenSystem;
+using RalvaVel.ScreenSystem.Networking;
 
 namespace RalvaVel.Tests
 {
@@ -48,5 +54,63 @@ namespace RalvaVel.Tests
         {
             s_Driver.Frames(count);
         }
+
+        public static T Screen<T>() where T : GameScreen
+        {
+            return s_Driver.Screen<T>();
+        }
+
+        #region System link
+
+        /// <summary>
+        /// As StartUpScreen leaves the game for a session: a profile signed in on pad one and no
+        /// screens, and a port range of the test's own, so no running game answers its searches.
+        /// </summary>
+        public static void SignInWithoutScreens()
+        {
+            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", (40000 + Environment.ProcessId % 20000).ToString());
+            Guide.ShowSignIn(1, false);
+            g.ControllingPlayer = PlayerIndex.One;
+            foreach (GameScreen screen in g.ScreenManager.GetScreens())
+                g.ScreenManager.RemoveScreen(screen);
+        }
+
+        /// <summary>
+        /// The session the game keeps as a service, or null.
+        /// </summary>
+        public static NetworkSession GameSession
+        {
+            get { return (NetworkSession)s_Driver.Game.Services.GetService(typeof(NetworkSession)); }
+        }
+
+        /// <summary>
+        /// The gamer of the other machine, which the test's own session plays.
+        /// </summary>
+        public static SignedInGamer[] OtherGamer()
+        {
+            return new[] { new SignedInGamer("Other" + Environment.ProcessId, PlayerIndex.Two) };
+        }
+
+        /// <summary>
+        /// Leaves the other machine's session and the game's, and locks the trial again.
+        /// </summary>
+        public static void EndSystemLink(NetworkSession other)
+        {
+            if (other != null)
+                other.Dispose();
+            GameCore game = s_Driver.Game;
+            foreach (NetworkSessionComponent component in game.Components.OfType<NetworkSessionComponent>().ToArray())
+                game.Components.Remove(component);
+            NetworkSession session = GameSession;
+            if (session != null)
+            {
+                game.Services.RemoveService(typeof(NetworkSession));
+                session.Dispose();
+            }
+            Guide.SetLicenseForTests(true);
+            Environment.SetEnvironmentVariable("RALVAVEL_NET_PORT", null);
+        }
+
+        #endregion
     }
 }
