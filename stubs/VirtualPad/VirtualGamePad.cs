@@ -1,7 +1,8 @@
 // Stand-in for the Xbox 360 controller, which these machines don't have. It attaches a virtual SDL
 // game controller (through the SDL library MonoGame has loaded) that MonoGame's GamePad reads as
-// PlayerIndex.One, and each frame sets its buttons, triggers and sticks from keys of the keyboard
-// (the key map is in the README). A test can hold its buttons directly with SetButton.
+// PlayerIndex.One, and sets its buttons, triggers and sticks from keys of the keyboard (the key
+// map is in the README) as SDL hands the keys to MonoGame. A test can hold its buttons directly
+// with SetButton.
 
 using System;
 using System.Collections.Generic;
@@ -119,9 +120,6 @@ namespace Stubs.Input
         public VirtualGamePad(Game game)
             : base(game)
         {
-            // Last of the components: the game's own input readers (the static Input before the
-            // components, InputState in the ScreenManager) then see a change in the same update.
-            UpdateOrder = int.MaxValue;
             IntPtr sdl = SdlLibrary();
 
             VirtualJoystickDesc desc = new VirtualJoystickDesc();
@@ -148,7 +146,13 @@ namespace Stubs.Input
             m_setButton = Function<SetVirtualButton>(sdl, "SDL_JoystickSetVirtualButton");
             m_setAxis = Function<SetVirtualAxis>(sdl, "SDL_JoystickSetVirtualAxis");
             m_update = Function<JoystickUpdate>(sdl, "SDL_JoystickUpdate");
-            Apply(m_held);
+            Refresh();
+
+            // A key moves the pad as it reaches MonoGame's keyboard, before the next update: the
+            // game's own input readers (the static Input, InputState in the ScreenManager) then
+            // see a key and its button change in the same update.
+            game.Window.KeyDown += (sender, e) => Refresh();
+            game.Window.KeyUp += (sender, e) => Refresh();
         }
 
         /// <summary>
@@ -160,9 +164,10 @@ namespace Stubs.Input
                 m_held.Add(button);
             else
                 m_held.Remove(button);
+            Refresh();
         }
 
-        public override void Update(GameTime gameTime)
+        void Refresh()
         {
             HashSet<Buttons> down = new HashSet<Buttons>(m_held);
             KeyboardState keyboard = Keyboard.GetState();
@@ -173,7 +178,6 @@ namespace Stubs.Input
             // SDL hands the values on at its next joystick update: do it now, so the pad reads
             // as the keys do in this frame (a screen that takes both would see a press twice).
             m_update();
-            base.Update(gameTime);
         }
 
         void Apply(HashSet<Buttons> down)

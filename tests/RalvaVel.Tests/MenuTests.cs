@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -58,6 +60,46 @@ namespace RalvaVel.Tests
         {
             AudioCategory audioCategory = g.Game.AudioManager.audioEngine.GetCategory(category);
             return ((float[])typeof(AudioCategory).GetField("_volume", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(audioCategory))[0];
+        }
+
+        /// <summary>
+        /// Holds a key as an SDL key event does between frames (MonoGame's keyboard list, then the
+        /// window's key event), then lets it go.
+        /// </summary>
+        static void PressKey(GameDriver driver, Keys key)
+        {
+            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            keys.Add(key);
+            KeyEvent(driver, "OnKeyDown", key);
+            driver.Frames(3);
+            keys.Remove(key);
+            KeyEvent(driver, "OnKeyUp", key);
+            driver.Frames(3);
+        }
+
+        static void KeyEvent(GameDriver driver, string name, Keys key)
+        {
+            typeof(GameWindow).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(driver.Game.Window, new object[] { new InputKeyEventArgs(key) });
+        }
+
+        [Fact]
+        public void AKeyThatThePadFollowsIsOnePressInTheMenus()
+        {
+            using (GameDriver driver = ToMainMenu())
+            {
+                int head = g.settings.SquirrelPlayerHead;
+                Down(driver, 3);
+                PressKey(driver, Keys.Space);
+                Assert.IsType<OptionsMenuScreen>(Top());
+                PressKey(driver, Keys.Space);
+                Assert.IsType<PlayerCreation>(Top());
+                Assert.Equal(head, g.settings.SquirrelPlayerHead);
+                PressKey(driver, Keys.Back);
+                Assert.IsType<OptionsMenuScreen>(Top());
+                PressKey(driver, Keys.Escape);
+                Assert.IsType<MainMenuScreen>(Top());
+            }
         }
 
         [Fact]
