@@ -22,6 +22,9 @@
 //   state of a client, the properties of a client and receive queues change only there. Update() may
 //   run on any thread. GamerJoined is raised for gamers who come after the session was made or joined.
 // - Join-in-progress and host migration stay off: a session that is playing refuses joiners.
+// - Invitations come from the Xbox sign-in service, which is not rebuilt: AcceptInvitation, which
+//   only the test assembly sees, stands in for a gamer accepting one to a session found on system
+//   link. JoinInvited then joins that session as Join joins a found one.
 
 using System;
 using System.Collections.Generic;
@@ -85,6 +88,9 @@ namespace Microsoft.Xna.Framework.Net
         NetworkSessionJoinError? m_Refused;
         SignedInGamer m_Joiner;
 
+        // The session of the last accepted invitation.
+        static AvailableNetworkSession s_Invited;
+
         #endregion
 
         /// <summary>
@@ -114,7 +120,7 @@ namespace Microsoft.Xna.Framework.Net
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
         /// <summary>
-        /// No invitations reach these machines: it is never raised.
+        /// Raised on the thread that accepts an invitation; only AcceptInvitation does.
         /// </summary>
         public static event EventHandler<InviteAcceptedEventArgs> InviteAccepted;
 
@@ -218,18 +224,35 @@ namespace Microsoft.Xna.Framework.Net
         }
 
         /// <summary>
-        /// Would join the session of an accepted invitation; none reach these machines.
+        /// Joins the session of the last accepted invitation; with none, SessionNotFound.
         /// </summary>
         public static IAsyncResult BeginJoinInvited(IEnumerable<SignedInGamer> localGamers, AsyncCallback callback, object asyncState)
         {
-            FirstGamer(localGamers);
-            return Begin<NetworkSession>(() => throw new NetworkSessionJoinException(NetworkSessionJoinError.SessionNotFound),
-                callback, asyncState);
+            SignedInGamer gamer = FirstGamer(localGamers);
+            AvailableNetworkSession invited = s_Invited;
+            return Begin(() =>
+            {
+                if (invited == null)
+                    throw new NetworkSessionJoinException(NetworkSessionJoinError.SessionNotFound);
+                return Join(invited, gamer);
+            }, callback, asyncState);
         }
 
         public static NetworkSession EndJoinInvited(IAsyncResult result)
         {
             return End<NetworkSession>(result);
+        }
+
+        /// <summary>
+        /// Stands in for the sign-in service: the gamer accepts an invitation to a session that
+        /// Find returned, and InviteAccepted is raised on the calling thread. Only tests call it.
+        /// </summary>
+        internal static void AcceptInvitation(SignedInGamer gamer, AvailableNetworkSession session)
+        {
+            s_Invited = session;
+            EventHandler<InviteAcceptedEventArgs> handler = InviteAccepted;
+            if (handler != null)
+                handler(null, new InviteAcceptedEventArgs(gamer));
         }
 
         static SignedInGamer FirstGamer(IEnumerable<SignedInGamer> gamers)

@@ -97,10 +97,11 @@ namespace Microsoft.Xna.Framework.Net
     }
 
     /// <summary>
-    /// An accepted invitation: the gamer who accepted it. No invitations reach these machines.
+    /// An accepted invitation: the gamer who accepted it.
     /// </summary>
     public class InviteAcceptedEventArgs : EventArgs
     {
+        internal InviteAcceptedEventArgs(SignedInGamer gamer) { Gamer = gamer; }
         public SignedInGamer Gamer { get; private set; }
     }
 

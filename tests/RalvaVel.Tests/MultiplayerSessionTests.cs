@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -18,7 +19,8 @@ namespace RalvaVel.Tests
 {
     /// <summary>
     /// Issue 14: the game, run a frame at a time as Program.Main makes it (needs DISPLAY), hosts and
-    /// finds system-link sessions from its main menu, pressed on the virtual pad. The other machine
+    /// finds system-link sessions from its main menu, pressed on the virtual pad, and joins the one
+    /// an accepted invitation names (issue 19). The other machine
     /// is a session of the replacement in this test, speaking through the game's LobbyClient.
     /// </summary>
     public class MultiplayerSessionTests : IDisposable
@@ -155,6 +157,38 @@ namespace RalvaVel.Tests
             Assert.Equal(Resources.ErrorHostEndedSession, Screen<MessageBoxScreen>().Message);
             Assert.Null(GameSession);
             Assert.Equal(PlayerIndex.One, Screen<MainMenuScreen>().ControllingPlayer);
+        }
+
+        [Fact]
+        public void AnAcceptedInvitationJoinsTheInvitedSessionAndOneToAnEndedSessionSaysWhy()
+        {
+            Guide.SetLicenseForTests(false);
+            m_Other = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink,
+                OtherGamer(), 8, 0, null, null, null));
+            AvailableNetworkSession invited = NetworkSession.EndFind(NetworkSession.BeginFind(
+                NetworkSessionType.SystemLink, OtherGamer(), null, null, null)).Single();
+            SignedInGamer gamer = Gamer.SignedInGamers[PlayerIndex.One];
+
+            // Each game this process has made subscribed to the static event: the kept game's stays.
+            FieldInfo accepted = typeof(NetworkSession).GetField("InviteAccepted", BindingFlags.Static | BindingFlags.NonPublic);
+            accepted.SetValue(null, Delegate.Combine(((Delegate)accepted.GetValue(null)).GetInvocationList()
+                .Where(handler => handler.Target == m_Game).ToArray()));
+
+            NetworkSession.AcceptInvitation(gamer, invited);
+            RunUntil(() => Screen<LobbyScreen>() != null);
+            Assert.Single(m_Game.Components.OfType<NetworkSessionComponent>());
+            Assert.Equal(m_Other.LocalGamers[0].Gamertag, GameSession.RemoteGamers.Single().Gamertag);
+            RunUntil(() => m_Other.RemoteGamers.Count == 1);
+            Assert.Equal(gamer.Gamertag, m_Other.RemoteGamers[0].Gamertag);
+
+            // The host ends the session; an invitation to it is then refused.
+            m_Other.Dispose();
+            m_Other = null;
+            RunUntil(() => GameSession == null && Screen<MainMenuScreen>() != null);
+            NetworkSession.AcceptInvitation(gamer, invited);
+            RunUntil(() => Screen<NetworkErrorScreen>() != null);
+            Assert.Null(GameSession);
+            Assert.Null(Screen<LobbyScreen>());
         }
 
         [Fact]
