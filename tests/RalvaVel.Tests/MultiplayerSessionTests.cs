@@ -20,8 +20,8 @@ namespace RalvaVel.Tests
     /// <summary>
     /// Issue 14: the game, run a frame at a time as Program.Main makes it (needs DISPLAY), hosts and
     /// finds system-link sessions from its main menu, pressed on the virtual pad, and joins the one
-    /// an accepted invitation names (issue 19). The other machine
-    /// is a session of the replacement in this test, speaking through the game's LobbyClient.
+    /// an accepted invitation names (issue 19). The other machine is a session of the replacement
+    /// in this test, speaking through the game's LobbyClient.
     /// </summary>
     public class MultiplayerSessionTests : IDisposable
     {
@@ -163,10 +163,8 @@ namespace RalvaVel.Tests
         public void AnAcceptedInvitationJoinsTheInvitedSessionAndOneToAnEndedSessionSaysWhy()
         {
             Guide.SetLicenseForTests(false);
-            m_Other = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.SystemLink,
-                OtherGamer(), 8, 0, null, null, null));
-            AvailableNetworkSession invited = NetworkSession.EndFind(NetworkSession.BeginFind(
-                NetworkSessionType.SystemLink, OtherGamer(), null, null, null)).Single();
+            m_Other = NetworkSessionTests.Host(8);
+            AvailableNetworkSession invited = NetworkSessionTests.Find(PlayerIndex.Two);
             SignedInGamer gamer = Gamer.SignedInGamers[PlayerIndex.One];
 
             // Each game this process has made subscribed to the static event: the kept game's stays.
