@@ -255,9 +255,9 @@ namespace RalvaVel
                         {
                             BasePlayer Reader = gamerReader.Tag as BasePlayer;
 
-                            // Only remote players are counted, so the local player, not yet placed
-                            // on a team, does not tip the balance.
-                            if (!Reader.isLocal)
+                            // Only remote players are counted, so the local players, not yet placed
+                            // on a team or not yet tagged, do not tip the balance.
+                            if (Reader != null && !Reader.isLocal)
                             {
                                 if (Reader.Team == Team.Red)
                                 {

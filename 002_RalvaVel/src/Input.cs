@@ -44,9 +44,8 @@ namespace RalvaVel
         {
 			elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-			// RumblePad sets the motors and the duration but does not reset rumbleTime, so a new
-			// rumble started mid-rumble only runs for what is left of the new time beyond the time
-			// already counted.
+			// RumblePad sets the motors and the duration and resets rumbleTime, so a new rumble
+			// started mid-rumble runs for its whole time.
 			if (rumbling == true)
 			{
 				rumbleTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -86,6 +85,7 @@ namespace RalvaVel
 			PlayerIndex player = (PlayerIndex)controllingPlayer;
 			GamePad.SetVibration(player, min, max);
 			rumbleTimeMax = time;
+			rumbleTime = 0.0f;
 			rumbling = true;
 		}
 

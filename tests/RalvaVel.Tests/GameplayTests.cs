@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
@@ -59,6 +60,32 @@ namespace RalvaVel.Tests
             control.PlayAnimation(idle);
             Assert.Same(idle, control.Animation);
             Assert.Equal(1, control.FrameIndex);
+
+            // One that does not loop (the Squirrel's begin-fly) stops on its last frame, and on its
+            // first when reversed.
+            Animation once = new Animation("Once", null, new Point(10, 10), new Point(3, 1), 10, 1, 3, false);
+            control.PlayAnimation(once);
+            for (int i = 0; i < 6; i++)
+                control.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(11)));
+            Assert.Equal(3, control.FrameIndex);
+            once.Reversed = true;
+            for (int i = 0; i < 6; i++)
+                control.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(11)));
+            Assert.Equal(1, control.FrameIndex);
+        }
+
+        [Fact]
+        public void AScreenAnimationPlayedOnceFinishesOnItsLastFrameAndKeepsTheTextureItWasGiven()
+        {
+            RalvaVel.ScreenSystem.Animation once = new RalvaVel.ScreenSystem.Animation((Texture2D)null, 100f, 3, 3, 1, true);
+            once.Initialize();
+            once.Reverse = true;
+            Assert.True(once.Reverse);
+            once.Reverse = false;
+            for (int i = 0; i < 4; i++)
+                once.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(11)));
+            Assert.True(once.IsFinished);
+            Assert.Equal(2, once.CurrentFrame);
         }
 
         // Steps the simulator with a small probe at the point: true if any geom touched it.

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
@@ -242,6 +243,13 @@ namespace RalvaVel.Tests
             Assert.Contains(g.GameManager.FeedBackList, feedback => feedback is DeathFeedback);
             RunUntil(() => m_SeenBlue == 1);
             Assert.Equal(0, m_SeenRed);
+
+            // The kill logged in the debug stats is in the file they save.
+            RalvaVel.Debug.xmlStats stats = new RalvaVel.Debug.xmlStats();
+            stats.AddKill(Player.Position, "Honey", Player.GamerTag, OtherPlayer.GamerTag);
+            stats.Save();
+            Assert.Contains("<killer>" + OtherPlayer.GamerTag + "</killer>", File.ReadAllText("Stats"));
+            File.Delete("Stats");
 
             // Back at the spawn after 2 s, shielded.
             RunUntil(() => !Player.theRespawn);

@@ -30,11 +30,38 @@ namespace RalvaVel.Tests
         {
             driver.Press(Buttons.A);
             Assert.True(driver.RunUntil(() => driver.Screen<ClassSelection>() != null, 500));
+            // Its header, once it has faded in, is white over the shadow a pixel down and right.
+            ClassSelection selection = driver.Screen<ClassSelection>();
+            Assert.True(driver.RunUntil(() => selection.TransitionAlpha == 255, 120));
+            driver.Frames(1);
+            Assert.True(HeaderIsWhiteOverItsShadow());
             for (int i = 0; i < classDowns; i++)
                 driver.Press(Buttons.DPadDown);
             driver.Press(Buttons.A);
             Assert.Null(driver.Screen<ClassSelection>());
             return g.spManager;
+        }
+
+        // In the frame drawn last, the bright pixels of the header "Class Selection" against the
+        // dark pixels right below and right of one of them: as many when the shadow covers the
+        // header, far fewer when the header covers the shadow.
+        static bool HeaderIsWhiteOverItsShadow()
+        {
+            Vector2 size = g.MenuFont28.MeasureString("Class Selection");
+            Rectangle box = new Rectangle(640 - (int)size.X / 2, 145 - (int)size.Y / 2, (int)size.X + 2, (int)size.Y + 2);
+            Color[] pixels = new Color[box.Width * box.Height];
+            g.Game.RenderTarget.GetData(0, box, pixels, 0, pixels.Length);
+            Func<int, int, bool> bright = (x, y) => pixels[y * box.Width + x].R > 200 && pixels[y * box.Width + x].B > 200;
+            int white = 0, shadow = 0;
+            for (int y = 1; y < box.Height; y++)
+                for (int x = 1; x < box.Width; x++)
+                {
+                    if (bright(x, y))
+                        white++;
+                    else if (bright(x - 1, y - 1) && pixels[y * box.Width + x].B < 60)
+                        shadow++;
+                }
+            return white > 100 && shadow * 2 < white;
         }
 
         // Fires with the button while holding a target still where the shot of a player facing
@@ -81,6 +108,9 @@ namespace RalvaVel.Tests
                     Target second = practice.Targets[0];
                     driver.Frames(60);
                     Assert.True(ShootUntil(driver, Buttons.RightShoulder, second, () => second.Hp < 10));
+                    // The target a nut hits takes its area damage once.
+                    if (classDowns == 0)
+                        Assert.Equal(10 - ((XMLreader.xmlClassLight)practice.Player.CurrentClass.Class).NutDamage, second.Hp);
 
                     // Start pauses; Leave Practice goes back to the main menu.
                     driver.Press(Buttons.Start);

@@ -1020,6 +1020,7 @@ namespace RalvaVel.Core
             m_Minutes = 0;
             m_Seconds = 0f;
             m_GameTimer = 0f;
+            m_beforeScreenTimer = 0f;
             Player.Respawn(m_LevelManager.TeamSpawn_Red);
             // After Respawn, the respawn flag is cleared and gravity is turned back on for all
             // three bodies, so the player starts the course standing and under normal physics.

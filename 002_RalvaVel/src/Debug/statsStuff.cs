@@ -7,7 +7,7 @@ using RalvaVel.Globals;
 
 namespace RalvaVel.Debug
 {
-    struct kill
+    public struct kill
     {
         public int level;
         public int x;
@@ -17,9 +17,17 @@ namespace RalvaVel.Debug
         public string killer;
     }
 
-    class xmlStats
+    public class xmlStats
     {
         List<kill> m_killList = new List<kill>();
+
+        /// <summary>
+        /// The logged kills, written by Save.
+        /// </summary>
+        public List<kill> KillList
+        {
+            get { return m_killList; }
+        }
 
         public xmlStats()
         {
@@ -44,11 +52,13 @@ namespace RalvaVel.Debug
         public void Save()
         {
             // FileMode.Create replaces any earlier Stats file on every save.
-            FileStream save = new FileStream("Stats", FileMode.Create);
-            // The serializer writes the whole object, and only its public members are included.
-            XmlSerializer xmlser = new XmlSerializer(this.GetType());
-            xmlser.Serialize(save, this);
-            save.Close();
+            using (FileStream save = new FileStream("Stats", FileMode.Create))
+            {
+                // The serializer writes the whole object, and only its public members are
+                // included, so the kills go out through KillList.
+                XmlSerializer xmlser = new XmlSerializer(this.GetType());
+                xmlser.Serialize(save, this);
+            }
         }
     }
 }

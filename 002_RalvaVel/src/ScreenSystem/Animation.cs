@@ -115,7 +115,9 @@ namespace RalvaVel.ScreenSystem
 
 		protected override void LoadContent()
 		{
-			m_Texture = Globals.g.Game.Content.Load<Texture2D>(m_RootDir);
+			// The texture-based constructor has no path: its texture is kept.
+			if (m_RootDir != null)
+				m_Texture = Globals.g.Game.Content.Load<Texture2D>(m_RootDir);
 
 			base.LoadContent();
 		}
@@ -213,7 +215,7 @@ namespace RalvaVel.ScreenSystem
 		/// </summary>
 		public bool Reverse
 		{
-			get { return m_PlayForward; }
+			get { return !m_PlayForward; }
 			set { m_PlayForward = !value; }
 		}
 
@@ -442,6 +444,15 @@ namespace RalvaVel.ScreenSystem
 
 
 						}
+						else if (m_CurrentFrame > m_EndFrame - 1)
+						{
+							// A single forward play finishes on its last frame.
+							m_Finished = true;
+							m_CurrentFrame = m_EndFrame - 1;
+							base.Visible = false;
+							base.Enabled = false;
+							base.Dispose();
+						}
 					}
 
 				}
@@ -496,6 +507,15 @@ namespace RalvaVel.ScreenSystem
 									base.Dispose();
 								}
 							}
+						}
+						else if (m_CurrentFrame < m_StartFrame)
+						{
+							// A single reversed play finishes on its first frame.
+							m_Finished = true;
+							m_CurrentFrame = m_StartFrame;
+							base.Visible = false;
+							base.Enabled = false;
+							base.Dispose();
 						}
 					}
 

@@ -137,8 +137,9 @@ namespace RalvaVel.Core.Graphics
                         m_TimeSinceLastFrame = 0;
                     }
                 }
-                // After a step, any index outside 0..TotalFrames-1 is reset by OutOfBounds. It
-                // goes to the first frame when playing forward and the last frame when reversed.
+                // After a step, any index outside 0..TotalFrames-1 is reset by OutOfBounds. A
+                // looping animation goes to the first frame when playing forward and the last frame
+                // when reversed; one that does not loop stays on the frame it ended on.
                 if ((m_FrameIndex < 0) || (m_FrameIndex >= m_TotalFrames))
                 {
                     OutOfBounds();
@@ -195,11 +196,11 @@ namespace RalvaVel.Core.Graphics
         {
             if (!m_Reversed)
             {
-                m_FrameIndex = 0;
+                m_FrameIndex = m_Looping ? 0 : m_TotalFrames - 1;
             }
             else
             {
-                m_FrameIndex = m_TotalFrames - 1;
+                m_FrameIndex = m_Looping ? m_TotalFrames - 1 : 0;
             }            
             SetCurrentFrame();
         }

@@ -499,9 +499,8 @@ namespace RalvaVel.Core.SoundEngine
         {
             switch (state)
             {
-                // Start picks the flying or ground cue. Stop and default always stop the ground
-                // cue "shootAlt", so a flying cue that was started here is not stopped by this
-                // method.
+                // Start and stop pick the flying or ground cue, so stop must pass the isFlying
+                // value that start used. Default stops only the ground cue "shootAlt".
                 case StateController.start:
                     if (!isFlying)
                         audiomanager.PlayNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt");
@@ -509,7 +508,10 @@ namespace RalvaVel.Core.SoundEngine
                         audiomanager.PlayNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt_flying");
                     break;
                 case StateController.stop:
-                    audiomanager.StopNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt");
+                    if (!isFlying)
+                        audiomanager.StopNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt");
+                    else
+                        audiomanager.StopNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt_flying");
                     break;
                 default:
                     audiomanager.StopNormalCue("sfx_weapon_" + ClassDictionary[m_class] + "shootAlt");

@@ -44,8 +44,8 @@ namespace RalvaVel.Core.SoundEngine
         #endregion
         
         /// <summary>
-        /// Finished cues are returned to these pools. Play3DCue reuses Cue3D holders, but
-        /// PlayNormalCue always allocates a new JFCue.
+        /// Finished cues are returned to these pools, and Play3DCue and PlayNormalCue reuse their
+        /// holders.
         /// </summary>
         private List<Cue3D> activeCues = new List<Cue3D>();
         private List<JFCue> activeNormalCues = new List<JFCue>();
@@ -157,7 +157,7 @@ namespace RalvaVel.Core.SoundEngine
         public Cue PlayNormalCue(string cueName)
         {
                 //create a new cue and add it too the pool
-                JFCue theCue = new JFCue();
+                JFCue theCue = NormalCuePool.Count > 0 ? NormalCuePool.Pop() : new JFCue();
                 theCue.Cue =  soundBank.GetCue(cueName);
                 activeNormalCues.Add(theCue);
                 activeNormalCues[activeNormalCues.Count - 1].Cue.Play();
@@ -256,11 +256,15 @@ namespace RalvaVel.Core.SoundEngine
         /// </summary>
         private void Apply3D(Cue3D cue3D)
         {
+            // The shared emitter starts at the cue's own emitter for this cue.
+            emitter.Position = cue3D.Emitter.Emulated3DPosition;
+            emitter.Velocity = cue3D.Emitter.Velocity;
             //loop until you find a bullet owned by the emitter owner to get the proper emit position
             if (Globals.g.GameType == GameType.MultiPlayer)
             {
                 // When bullets exist, the shared emitter takes the position of the last matching
-                // bee or flying nut in the list. The later items overwrite the earlier ones.
+                // bee or flying nut in the list. The later items overwrite the earlier ones, and
+                // with none matching it keeps the cue's own position.
                 if (Globals.g.GameManager.Bullets.Count >= 1)
                 {
                     foreach (var item in Globals.g.GameManager.Bullets)

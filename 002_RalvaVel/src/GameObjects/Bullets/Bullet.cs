@@ -329,12 +329,12 @@ namespace RalvaVel.GameObjects.Bullets
                                 }
                                 else if (m_BulletType == BulletType.Nut)
                                 {
-                                    CalculateNutDamage();
+                                    // Nut and Grenade area damage runs once, below, for every
+                                    // hit.
                                     Globals.g.ParticleManager.TriggerEmitter("Nut", theBody.Position);
                                 }
                                 else if (m_BulletType == BulletType.Grenade)
                                 {
-                                    CalculateGranadeDamage();
                                     Globals.g.ParticleManager.TriggerEmitter("Blast", theBody.Position);
                                 }
                                 Dead = true;
@@ -344,8 +344,7 @@ namespace RalvaVel.GameObjects.Bullets
                 }
 
                 // Runs for every hit, including walls and hits on teammates. Grenade and Nut area
-                // damage therefore applies wherever the shot lands. In single player, a target hit
-                // by these two takes their area damage twice.
+                // damage therefore applies wherever the shot lands.
                 if (this.BulletType == BulletType.Grenade)
                 {
                     Globals.g.ParticleManager.TriggerEmitter("Blast", theBody.Position);

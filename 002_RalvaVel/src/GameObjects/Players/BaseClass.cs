@@ -664,10 +664,10 @@ namespace RalvaVel.GameObjects.Players
             if (this.ClassType == Players.ClassType.Light)
             {
                 // A gliding Light character ignores move input. Its horizontal motion is left to
-                // the glide.
+                // the glide, within the speed limit.
                 if (((Light)this).GlideFly)
                 {
-                    MathHelper.Clamp(theBody.LinearVelocity.X, -this.MaxSpeed.X, this.MaxSpeed.X);
+                    theBody.LinearVelocity.X = MathHelper.Clamp(theBody.LinearVelocity.X, -this.MaxSpeed.X, this.MaxSpeed.X);
                     return;
                 }
             }
@@ -720,11 +720,13 @@ namespace RalvaVel.GameObjects.Players
                 }
                 // The body is still moving right faster than 30 while the input points left.
                 // Pending force and the segway spin are cleared, and the push switches to
-                // TurnForce so the turn brakes harder than normal running.
+                // TurnForce so the turn brakes harder than normal running. Only local characters
+                // have a segway.
                 if (theBody.LinearVelocity.X > 30)
                 {
                     this.theBody.ClearForce();
-                    this.segwayBody.AngularVelocity = 0;
+                    if (this.segwayBody != null)
+                        this.segwayBody.AngularVelocity = 0;
                     mSpeed.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
                     // Here TurnForce is applied only outside the speed limit. Inside the limit,
                     // the check below applies the same mSpeed, so the turning force is used in
@@ -746,7 +748,8 @@ namespace RalvaVel.GameObjects.Players
                 if (theBody.LinearVelocity.X < -30)
                 {
                     this.theBody.ClearForce();
-                    this.segwayBody.AngularVelocity = 0;
+                    if (this.segwayBody != null)
+                        this.segwayBody.AngularVelocity = 0;
                     mSpeed.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
                     if ((theBody.LinearVelocity.X > MaxSpeed.X) || (theBody.LinearVelocity.X < -MaxSpeed.X))
                     {
@@ -762,7 +765,7 @@ namespace RalvaVel.GameObjects.Players
                 }
                 // The segway wheel is spun only while the main body touches nothing. The divide by
                 // 10 keeps the angular impulse well below the linear move force.
-                if (!this.Colliding)
+                if (!this.Colliding && this.segwayBody != null)
                     this.segwayBody.ApplyAngularImpulse((this.Speed * direction) / 10);
             }
             if (theBody.LinearVelocity.X < MaxSpeed.X && theBody.LinearVelocity.X > -MaxSpeed.X)

@@ -1136,19 +1136,22 @@ namespace RalvaVel.GameObjects.Players
         private void ChangeClass(int classtype, int theHead)
         {
             string feedBackText = "changed class to ";
-            // ChangeClass dereferences the old CurrentClass to remove its physics objects, so it
-            // can't handle a null class. On the null path, ChangeCurrentClass calls it anyway.
-            Globals.g.PhysicSimulator.Remove(CurrentClass.angleJoint);
-            Globals.g.PhysicSimulator.Remove(CurrentClass.theBody);
-            Globals.g.PhysicSimulator.Remove(CurrentClass.theGeom);
-            // Only local players own segway and feet physics objects, so only local players remove
-            // them here.
-            if (isLocal)
+            // The old class's physics objects are removed when there is one; on the null path of
+            // ChangeCurrentClass there is nothing to remove.
+            if (CurrentClass != null)
             {
-                Globals.g.PhysicSimulator.Remove(CurrentClass.segwayBody);
-                Globals.g.PhysicSimulator.Remove(CurrentClass.segwayGeom);
-                Globals.g.PhysicSimulator.Remove(CurrentClass.feetBody);
-                Globals.g.PhysicSimulator.Remove(CurrentClass.feetGeom);
+                Globals.g.PhysicSimulator.Remove(CurrentClass.angleJoint);
+                Globals.g.PhysicSimulator.Remove(CurrentClass.theBody);
+                Globals.g.PhysicSimulator.Remove(CurrentClass.theGeom);
+                // Only local players own segway and feet physics objects, so only local players
+                // remove them here.
+                if (isLocal)
+                {
+                    Globals.g.PhysicSimulator.Remove(CurrentClass.segwayBody);
+                    Globals.g.PhysicSimulator.Remove(CurrentClass.segwayGeom);
+                    Globals.g.PhysicSimulator.Remove(CurrentClass.feetBody);
+                    Globals.g.PhysicSimulator.Remove(CurrentClass.feetGeom);
+                }
             }
 
             CurrentClass = null;

@@ -90,9 +90,9 @@ namespace RalvaVel.GameObjects.Players
             get{return m_BulletsFired;}
             set{
                 m_BulletsFired = value;
-                // More than 3 ends the burst, so a burst fires at most four shots; turning Firing
-                // off then resets the count.
-                if (m_BulletsFired > 3)
+                // The third shot ends the burst, so a burst fires at most three shots; turning
+                // Firing off then resets the count.
+                if (m_BulletsFired >= 3)
                 {
                     Firing = false;
                 }

@@ -390,10 +390,9 @@ namespace RalvaVel.ScreenSystem.Screens
         /// </summary>
         void UpdateNetworkSession()
         {
-            // The session is pumped only while not Playing, so a lobby or loading session does not
-            // time out during the load.
-            if (networkSession == null ||
-                networkSession.SessionState == NetworkSessionState.Playing)
+            // The session is pumped in every state, so a lobby, loading or playing session does
+            // not time out during the load.
+            if (networkSession == null)
                 return;
 
             try

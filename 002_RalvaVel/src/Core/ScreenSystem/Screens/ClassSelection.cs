@@ -134,7 +134,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // At a screen height of 720 the description's top-left is (430, 210).
             Vector2 descriptionPosition = new Vector2(430,Globals.g.ScreenView.Height * 0.5f - 150.0f);
             
-            Globals.g.SpriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
+            Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             // A black copy offset one pixel right and down gives the header a shadow.
             spriteBatch.DrawString(Globals.g.MenuFont28, header, titlePosition + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, titleOrigin, 1f, SpriteEffects.None,0.1f);
             // Header Text
