@@ -54,9 +54,8 @@ namespace RalvaVel
 					rumbleTime = 0.0f;
 					rumbleTimeMax = 0.0f;
 					rumbling = false;
-					// Vibration is stopped on Globals.g.ControllingPlayer, not on the pad that
-					// RumblePad was given, so a rumble on any other pad keeps running.
-					GamePad.SetVibration(Globals.g.ControllingPlayer, 0, 0);
+					// Vibration is stopped on the pad that RumblePad was given.
+					GamePad.SetVibration(rumblePlayer, 0, 0);
 				}
 			}
 
@@ -84,6 +83,7 @@ namespace RalvaVel
 			// seconds, matching the TotalSeconds count in Update.
 			PlayerIndex player = (PlayerIndex)controllingPlayer;
 			GamePad.SetVibration(player, min, max);
+			rumblePlayer = player;
 			rumbleTimeMax = time;
 			rumbleTime = 0.0f;
 			rumbling = true;
@@ -292,6 +292,7 @@ namespace RalvaVel
 		private static bool rumbling;
 		private static float rumbleTime;
 		private static float rumbleTimeMax;
+		private static PlayerIndex rumblePlayer;
 		private static float elapsedTime;
 
 		[StructLayout(LayoutKind.Sequential)]

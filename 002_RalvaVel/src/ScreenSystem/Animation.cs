@@ -279,7 +279,7 @@ namespace RalvaVel.ScreenSystem
 				// A current frame already inside the new range is kept, so playback continues
 				// without a jump.
 				if (m_CurrentFrame < m_StartFrame
-					|| m_CurrentFrame > m_EndFrame)
+					|| m_CurrentFrame >= m_EndFrame)
 				{
 					m_CurrentFrame = m_StartFrame;
 				}

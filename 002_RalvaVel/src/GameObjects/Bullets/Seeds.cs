@@ -74,13 +74,12 @@ namespace RalvaVel.GameObjects.Bullets
             {
                 Dead = true;
             }
-            // Fading starts 0.2 s before the lifetime ends. Alpha drops by
-            // fadeTimer/m_LifeTimerMax, so with a 1 s life alpha only falls to about 204 by death.
-            // Lifetimes at or under 0.2 s fade from the first frame.
+            // Fading starts 0.2 s before the lifetime ends, and alpha falls to 0 over those
+            // 0.2 s. Lifetimes at or under 0.2 s fade from the first frame over the whole life.
             if (m_LifeTimer >= m_LifeTimerMax - 0.2)
             {
                 fadeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                m_Alpha = (int)(255 - (255 * fadeTimer / m_LifeTimerMax));
+                m_Alpha = (int)(255 - (255 * fadeTimer / MathHelper.Min(0.2f, m_LifeTimerMax)));
             }
 
             // Keeps the alpha within the byte range before the cast, even though the fade can

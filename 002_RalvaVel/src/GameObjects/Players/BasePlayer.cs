@@ -563,8 +563,8 @@ namespace RalvaVel.GameObjects.Players
             }
             else
             {
-                // Remote deaths always play the Medium death sound, whatever their class.
-                Globals.g.Game.AudioCaller.SFX_3D_PlayerDeath(ClassType.Medium, Emitter);
+                // Remote deaths play the death sound of the player's class.
+                Globals.g.Game.AudioCaller.SFX_3D_PlayerDeath(CurrentClass.ClassType, Emitter);
             }
         }
 
@@ -1220,10 +1220,10 @@ namespace RalvaVel.GameObjects.Players
         {
             // Update emitter timer
             m_HoneyEmitterTimer += dt;
-            // m_HoneyEmitterTimer is never reset, so once 0.01 seconds have passed the Honey
-            // emitter fires on every update.
+            // The Honey emitter fires about every 0.01 seconds.
             if (m_HoneyEmitterTimer >= .01f)
             {
+                m_HoneyEmitterTimer = 0.0f;
                 Globals.g.ParticleManager.TriggerEmitter("Honey", Position);
             }
         }
