@@ -258,13 +258,45 @@ namespace RalvaVel.Tests
         }
 
         [Fact]
+        public void KillsCountedOnTheHostStandThroughItsOwnScoreAndStatsPackets()
+        {
+            KillEachUpdate kills = new KillEachUpdate(m_Game);
+            m_Game.Components.Add(kills);
+            try
+            {
+                // Past a hundred updates: the host sends its score and stats at least once.
+                RunUntil(() => kills.Count > 110);
+            }
+            finally
+            {
+                m_Game.Components.Remove(kills);
+            }
+            Assert.Equal(kills.Count, g.GameManager.BlueScore);
+            Assert.Equal(kills.Count, Player.Deaths);
+        }
+
+        // A kill for Blue on the game's player in every update, as the bullets count one.
+        class KillEachUpdate : GameComponent
+        {
+            public int Count;
+
+            public KillEachUpdate(Game game) : base(game) { }
+
+            public override void Update(GameTime gameTime)
+            {
+                g.GameManager.AddScore(GameManager.Team.Blue);
+                Player.Deaths++;
+                Count++;
+            }
+        }
+
+        [Fact]
         public void TheRoundsEndChangesTheLevelAndResetsTheScores()
         {
             g.GameManager.RedScore = 3;
             RunUntil(() => m_SeenRed == 3);
-            // The host reads its own server packets too, so one sent before the change can still
-            // bring the old time back: hold the clock at 0.1 s at most until the round ends.
-            RunUntil(() => Screen<ScoreBoard>() != null, () => g.GameManager.GameTimer = Math.Min(g.GameManager.GameTimer, 0.1f));
+            g.GameManager.GameTimer = 0.1f;
+            RunUntil(() => Screen<ScoreBoard>() != null);
             RunUntil(() => g.GameManager.LevelManager.ActiveLevel == 1);
             Assert.Equal(0, g.GameManager.RedScore);
             Assert.Equal(300, g.GameManager.GameTimer, 0);

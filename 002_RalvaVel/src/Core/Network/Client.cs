@@ -89,6 +89,11 @@ namespace RalvaVel.Core.Network
                 NetworkGamer sender;
                 gamer.ReceiveData(this.PacketReader, out sender);
 
+                // The host's score and stats packets come back to it too, a frame old: its own are
+                // newer.
+                if (sender.IsLocal)
+                    continue;
+
                 while (PacketReader.Position < PacketReader.Length)
                 {
                     NetworkGamer remotegamer = this.Session.FindGamerById(sender.Id);
