@@ -35,13 +35,13 @@ namespace RalvaVel.GameObjects
         /// Both limits are read from gameStats once, when the target is constructed; later changes
         /// to gameStats are not picked up by an existing target.
         /// </summary>
-        private float m_HoneyMaxTimer = (float)Globals.g.gameStats.HoneyDuration;
+        private float m_HoneyMaxTimer = Globals.g.gameStats.HoneyDuration;
         private float m_HoneyEmitterTimer;
 
         //bee variables
         private bool m_beeTag;
         private float m_BeeDamageTimer;
-        private float m_BeeDamageMaxTimer = (float)Globals.g.gameStats.BeeDamageRate;
+        private float m_BeeDamageMaxTimer = Globals.g.gameStats.BeeDamageRate;
         private float m_BeeTimer;
         private float m_BeeMaxTimer;
         private float m_BeeEmitterTimer;
@@ -103,12 +103,12 @@ namespace RalvaVel.GameObjects
                     // applied for the honey-boosted duration and damage to take effect.
                     if (tag_Honey)
                     {
-                        m_BeeMaxTimer = (float)Globals.g.gameStats.BeeDurationHoney;
+                        m_BeeMaxTimer = Globals.g.gameStats.BeeDurationHoney;
                         m_BeeDamage = Globals.g.gameStats.BeeDamageHoney;
                     }
                     else
                     {
-                        m_BeeMaxTimer = (float)Globals.g.gameStats.BeeDuration;
+                        m_BeeMaxTimer = Globals.g.gameStats.BeeDuration;
                         m_BeeDamage = Globals.g.gameStats.BeeDamage;
                     }
                 }

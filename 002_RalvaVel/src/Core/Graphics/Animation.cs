@@ -177,10 +177,10 @@ namespace RalvaVel.Core.Graphics
             // Source rectangle of the current cell. With 32x48 frames and cell (2, 1), it starts
             // at (64, 48).
             Rectangle box = new Rectangle(
-                (int)(m_CurrentFrame.X * m_FrameSize.X),
-                (int)(m_CurrentFrame.Y * m_FrameSize.Y),
-                (int)m_FrameSize.X,
-                (int)m_FrameSize.Y);
+                m_CurrentFrame.X * m_FrameSize.X,
+                m_CurrentFrame.Y * m_FrameSize.Y,
+                m_FrameSize.X,
+                m_FrameSize.Y);
 
             spriteBatch.Draw(m_Texture, position, box, color, rotation, m_Origin, scale, effects, layerdepth);
         }

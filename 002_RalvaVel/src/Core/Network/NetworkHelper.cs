@@ -20,7 +20,7 @@ namespace RalvaVel.Core.Network
 
         public static float ReadPackedRotation(byte b)
         {
-            return (float)(b * ((float)Math.PI * 2) / 256);
+            return b * ((float)Math.PI * 2) / 256;
         }
 
         /// <summary>

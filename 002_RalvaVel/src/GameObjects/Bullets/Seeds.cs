@@ -84,7 +84,7 @@ namespace RalvaVel.GameObjects.Bullets
 
             // Keeps the alpha within the byte range before the cast, even though the fade can
             // overshoot.
-            m_Alpha = (int)MathHelper.Clamp(m_Alpha, 0, 255);
+            m_Alpha = MathHelper.Clamp(m_Alpha, 0, 255);
             color.A = (byte)m_Alpha;
 
             base.Update(gameTime);

@@ -155,7 +155,7 @@ namespace RalvaVel.GameObjects.Bullets
                                 // vertical push comes from the arm angle. Facing right with
                                 // ArmRotation -pi/4, (0, -1) rotated by pi/4 gives Y of about
                                 // -0.707, so the push is (45000, -35355).
-                                knockbackForce += new Vector2((float)0, (float)((rotatedForce.Y) * 50000));
+                                knockbackForce += new Vector2((float)0, rotatedForce.Y * 50000);
                                 if (m_Owner.Direction.X < 0)
                                 {
                                     knockbackForce.X = -knockbackForce.X;
@@ -178,7 +178,7 @@ namespace RalvaVel.GameObjects.Bullets
                                     HitPlayerObject.DiedBy = BulletType.Tounge;
                                     g.GameManager.AddScore(PlayerObject.Team);
                                     g.GameManager.FeedBackList.Add(new DeathFeedback(HitPlayer, Player, BulletType.Tounge));
-                                    g.StatsLogger.time_Death(m_Owner.GamerTag, ((BulletType)(BulletType.Tounge)).ToString());
+                                    g.StatsLogger.time_Death(m_Owner.GamerTag, BulletType.Tounge.ToString());
                                 }
                             }
                             ((Heavy)(m_Owner.CurrentClass)).ToungeReturning = true;

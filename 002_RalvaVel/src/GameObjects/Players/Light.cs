@@ -142,7 +142,7 @@ namespace RalvaVel.GameObjects.Players
             Head = theHead;
             // The asset must deserialize to xmlClassLight; glide speed and fall rate are read from
             // it below.
-            Class = (xmlClassLight)RalvaVel.Globals.g.Game.Content.Load<xmlClassLight>("XML/classLight");
+            Class = RalvaVel.Globals.g.Game.Content.Load<xmlClassLight>("XML/classLight");
             ClassAnimtation = new Animation_Collection(0.3f, 1, Head);
             ClassAnimtation.PlayAnimation("idle", true, false);
             ParticleOffset = new Vector2(0, 30);

@@ -16,9 +16,8 @@ namespace RalvaVel.GameObjects.Players
         public Medium(int theHead)
         {
             Head = theHead;
-            // The loaded asset is cast to the medium class type, so the content at this path must
-            // deserialize to xmlClassMedium or the cast throws.
-            Class = (xmlClassMedium)RalvaVel.Globals.g.Game.Content.Load<xmlClassMedium>("XML/classMedium");
+            // The content at this path must deserialize to xmlClassMedium or the load throws.
+            Class = RalvaVel.Globals.g.Game.Content.Load<xmlClassMedium>("XML/classMedium");
             ClassAnimtation = new Animation_Collection(0.3f, 2, Head);
             ClassAnimtation.PlayAnimation("idle", true, false);
             ParticleOffset = new Vector2(0, 40);

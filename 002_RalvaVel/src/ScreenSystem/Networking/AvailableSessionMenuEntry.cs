@@ -110,7 +110,7 @@ namespace RalvaVel.ScreenSystem.Networking
         private string CalculateTime(float time)
         {
             // seconds only
-            float Seconds = (float)(time % 60);
+            float Seconds = time % 60;
             // mins left
             int Minutes = (int)(time / 60);
 

@@ -734,7 +734,7 @@ namespace RalvaVel.ScreenSystem.Networking
         {
             // For 600 s this gives Seconds 0 and Minutes 10. Minutes is not reduced modulo 60, so
             // 3600 s shows as 60:00.
-            Seconds = (float)(time % 60);
+            Seconds = time % 60;
             Minutes = (int)(time / 60);
             Hours = (int)(time / 3600);
 

@@ -236,7 +236,7 @@ namespace RalvaVel.ScreenSystem.Screens
                         // The dark track is sized by SliderMaxValue, and the bright slider
                         // rectangle is drawn over it. So slider.Width against SliderMaxValue.X is
                         // the filled share: Width 50 against the default 100 fills half.
-                        spriteBatch.Draw(texture, new Rectangle((int)slider.X, (int)slider.Y, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, (int)screen.TransitionAlpha));
+                        spriteBatch.Draw(texture, new Rectangle(slider.X, slider.Y, (int)sliderMaxValue.X, (int)sliderMaxValue.Y), new Color(75, 0, 0, (int)screen.TransitionAlpha));
                         spriteBatch.Draw(texture, slider, new Color(255, 0, 0, (int)screen.TransitionAlpha));
                     }
                     else

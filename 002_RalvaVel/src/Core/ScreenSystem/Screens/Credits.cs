@@ -57,7 +57,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
 
             // Line spacing is measured from the menu font before the switch to the 24-point font,
             // so every section uses that spacing.
-            int lineSpace = (int)font.LineSpacing;
+            int lineSpace = font.LineSpacing;
             font = RalvaVel.Globals.g.MenuFont24;
 
             // Each helper returns the y of its last line so the next section stacks below;
