@@ -58,9 +58,7 @@ namespace RalvaVel
                 // m_Position holds the negated player position, so it is negated again to give
                 // motion in world terms. If the player moves 10 units right, m_Position.X drops by
                 // 10 and Velocity.X is +10.
-                Vector2 mVelocity = -(m_Position - m_PrevPosition);
-
-                return mVelocity;
+                return -(m_Position - m_PrevPosition);
             }
         }
         #endregion

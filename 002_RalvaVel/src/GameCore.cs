@@ -133,8 +133,7 @@ namespace RalvaVel
             #endregion
 
             #region GameStats
-            Core.GameStats stats = new Core.GameStats();
-            Globals.g.gameStats = stats;
+            Globals.g.gameStats = new Core.GameStats();
             Globals.g.GameType = GameType.Unknown;
             #endregion
 

@@ -89,8 +89,7 @@ namespace RalvaVel.Core
 		/// </summary>
 		public static SignedInGamer GetGamer(this PlayerIndex player)
 		{
-			SignedInGamer gamer = Gamer.SignedInGamers[player];
-			return gamer;
+			return Gamer.SignedInGamers[player];
 		}
 	}
 #endregion

@@ -281,8 +281,7 @@ namespace RalvaVel.Core.Network
 
         private void ChangeProtocol()
         {
-            byte readByte = PacketReader.ReadByte();
-            this.ReadProtocol = (Protocol)readByte;
+            this.ReadProtocol = (Protocol)PacketReader.ReadByte();
         }
 
         private void ReadTimeStamp(BasePlayer player)

@@ -48,10 +48,9 @@ namespace RalvaVel.GameObjects.Bullets
         {
             if (Dead != true)
             {
-                Vector2 direce = new Vector2(0, 1);
                 // Each frame adds 1/75 downward to Direction, giving the grenade a falling arc;
                 // this stops once it is dead.
-                Direction += direce / 75f;
+                Direction += new Vector2(0, 1) / 75f;
             }
             base.Update(gameTime);
         } 

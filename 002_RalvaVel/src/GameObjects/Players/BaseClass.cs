@@ -154,8 +154,7 @@ namespace RalvaVel.GameObjects.Players
                 // Only the horizontal limit is scaled by EffectModSpeed; the vertical limit is
                 // returned as stored. For example, a stored X of 400 with an effect of 0.5 gives
                 // 200.
-                Vector2 speed = new Vector2(m_MaxSpeed.X * m_effectModSpeed, m_MaxSpeed.Y);
-                return speed;
+                return new Vector2(m_MaxSpeed.X * m_effectModSpeed, m_MaxSpeed.Y);
             }
             set { m_MaxSpeed = value; }
         }

@@ -143,9 +143,7 @@ namespace RalvaVel.ScreenSystem.Networking
             }
 
             // added all the math into a time
-            string TimeString = Minutesstring + Secondsstring;
-
-            return TimeString;
+            return Minutesstring + Secondsstring;
         }
 
 
