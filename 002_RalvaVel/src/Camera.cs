@@ -140,7 +140,7 @@ namespace RalvaVel
                 {
                     // While there is no class or the level is changing, the view is held at the
                     // widest zoom.
-                    m_Scale = 0.5f;
+                    m_Scale = m_MaxScale;
                 }
                 else
                 {
@@ -151,7 +151,7 @@ namespace RalvaVel
             {
                 if (Globals.g.spManager.Player.CurrentClass == null || Globals.g.spManager.ChangingLevel)
                 {
-                    m_Scale = 0.5f;
+                    m_Scale = m_MaxScale;
                 }
                 else
                 {

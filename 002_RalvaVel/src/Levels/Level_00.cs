@@ -32,12 +32,11 @@ namespace RalvaVel.Levels
             m_Rows = Rows;
             m_Columns = Columns;
             m_NumberOfPlatforms = Platforms;
-            // Each entry is (row + 1) * 10 + column; Platforms fills row 2, column 4, so changing
-            // that constant also changes this cell.
+            // Each entry is (row + 1) * 10 + column.
             hitboxArray = new int[,]{
                 {  10,  11,  12,  13,  14,  15,  16,  17  },
                 {  20,  21,  22,  23,  24,  25,  26,  27  },
-                {  30,  31,  32,  33,  Platforms,  35,  36,  37  },
+                {  30,  31,  32,  33,  34,  35,  36,  37  },
                 {  40,  41,  42,  43,  44,  45,  46,  47  },
                 {  50,  51,  52,  53,  54,  55,  56,  57  },
                 {  60,  61,  62,  63,  64,  65,  66,  67  },

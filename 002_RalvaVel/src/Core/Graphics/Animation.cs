@@ -38,14 +38,14 @@ namespace RalvaVel.Core.Graphics
         /// </summary>
         public Animation(string name, Texture2D texture, Microsoft.Xna.Framework.Point framesize,
             Microsoft.Xna.Framework.Point sheetsize, int frameindex, bool looping)
-            : this(name, texture, framesize, sheetsize, 16, frameindex, sheetsize.X * sheetsize.Y, looping)
+            : this(name, texture, framesize, sheetsize, m_DeafaultMillisecondsPerFrame, frameindex, sheetsize.X * sheetsize.Y, looping)
         {
 
         }
 
         public Animation(string name, Texture2D texture, Microsoft.Xna.Framework.Point framesize,
             Microsoft.Xna.Framework.Point sheetsize, int frameindex, int totalframes, bool looping)
-            : this(name, texture, framesize, sheetsize, 16, frameindex, totalframes, looping)
+            : this(name, texture, framesize, sheetsize, m_DeafaultMillisecondsPerFrame, frameindex, totalframes, looping)
         {
 
         }

@@ -272,7 +272,7 @@ namespace RalvaVel.GameObjects.Players
 						CurrentClass.theBody.Position.Y + 50)); 
 					}
 					// Respawn the player when the timer reaches 2 seconds
-					if(respawnTimer >=2)
+					if(respawnTimer >=respawnTimerMax)
 					{
 						g.ParticleManager.TriggerEmitter("Spawn",new Vector2(
 						CurrentClass.theBody.Position.X,
