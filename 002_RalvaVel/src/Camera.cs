@@ -7,13 +7,13 @@ namespace RalvaVel
     public class Camera
     {
         // Set the maximum and minimum camera
-        private const float m_MaxScale = 0.5f;
+        private const float m_MinScale = 0.5f;
         /// <summary>
-        /// Scale 0.5 is the farthest zoom out and 1.0 the closest; ZoomOut clamps at m_MaxScale and
-        /// ZoomIn at m_MinScale, so scale stays within 0.5 to 1.0 only when it is changed through
+        /// Scale 0.5 is the farthest zoom out and 1.0 the closest; ZoomOut clamps at m_MinScale and
+        /// ZoomIn at m_MaxScale, so scale stays within 0.5 to 1.0 only when it is changed through
         /// those two methods.
         /// </summary>
-        private const float m_MinScale = 1.00f;
+        private const float m_MaxScale = 1.00f;
         private const float m_ScaleSpeed = 0.0003f;
 
         // Game
@@ -140,7 +140,7 @@ namespace RalvaVel
                 {
                     // While there is no class or the level is changing, the view is held at the
                     // widest zoom.
-                    m_Scale = m_MaxScale;
+                    m_Scale = m_MinScale;
                 }
                 else
                 {
@@ -151,7 +151,7 @@ namespace RalvaVel
             {
                 if (Globals.g.spManager.Player.CurrentClass == null || Globals.g.spManager.ChangingLevel)
                 {
-                    m_Scale = m_MaxScale;
+                    m_Scale = m_MinScale;
                 }
                 else
                 {
@@ -295,9 +295,9 @@ namespace RalvaVel
             //decrement scale
             m_Scale -= m_ScaleSpeed * dt * speed;
             //clamp scale
-            if (m_Scale < m_MaxScale)
+            if (m_Scale < m_MinScale)
             {
-                m_Scale = m_MaxScale;
+                m_Scale = m_MinScale;
             }
         }
         protected void ZoomIn(float dt, float speed)
@@ -305,9 +305,9 @@ namespace RalvaVel
             //increment scale
             m_Scale += m_ScaleSpeed * dt* speed;
             //clamp scale
-            if (m_Scale > m_MinScale)
+            if (m_Scale > m_MaxScale)
             {
-                m_Scale = m_MinScale;
+                m_Scale = m_MaxScale;
             }
         }
         #endregion

@@ -251,19 +251,19 @@ namespace RalvaVel
                         Client.ReadGameStateFromSession(gamer);
                         int bluePlayers = 0;
                         int redPlayers = 0;
-                        foreach (NetworkGamer gamerReader in Session.AllGamers)
+                        foreach (NetworkGamer otherGamer in Session.AllGamers)
                         {
-                            BasePlayer Reader = gamerReader.Tag as BasePlayer;
+                            BasePlayer player = otherGamer.Tag as BasePlayer;
 
                             // Only remote players are counted, so the local players, not yet placed
                             // on a team or not yet tagged, do not tip the balance.
-                            if (Reader != null && !Reader.isLocal)
+                            if (player != null && !player.isLocal)
                             {
-                                if (Reader.Team == Team.Red)
+                                if (player.Team == Team.Red)
                                 {
                                     redPlayers++;
                                 }
-                                else if (Reader.Team == Team.Blue)
+                                else if (player.Team == Team.Blue)
                                 {
                                     bluePlayers++;
                                 }
@@ -314,9 +314,9 @@ namespace RalvaVel
             // Reset all stats
             foreach (NetworkGamer gamer in Session.AllGamers)
             {
-                BasePlayer Reader = gamer.Tag as BasePlayer;
-                Reader.Kills = 0;
-                Reader.Deaths = 0;
+                BasePlayer player = gamer.Tag as BasePlayer;
+                player.Kills = 0;
+                player.Deaths = 0;
             }
 
             // Any team other than Red, including None, spawns at the blue spawn point.

@@ -230,17 +230,17 @@ namespace RalvaVel.GameObjects.Bullets
                         if (Globals.g.GameType == GameType.MultiPlayer)
                         {
                             byte GamerID = (byte)geom2.Tag;
-                            NetworkGamer ng = Globals.g.GameManager.Session.FindGamerById(GamerID);
+                            NetworkGamer hitGamer = Globals.g.GameManager.Session.FindGamerById(GamerID);
                             NetworkGamer ownerGamer = Globals.g.GameManager.Session.FindGamerById(this.Owner.GamerID);
 
                             // The victim or the shooter has left the session. The bullet dies
                             // silently, with no effects or sound.
-                            if (ng == null || ownerGamer == null)
+                            if (hitGamer == null || ownerGamer == null)
                             {
                                 Dead = true;
                                 return true;
                             }
-                            BasePlayer player = ng.Tag as BasePlayer;
+                            BasePlayer player = hitGamer.Tag as BasePlayer;
                             BasePlayer owner = ownerGamer.Tag as BasePlayer;
 
                             // Damage is applied only on the machine that owns the victim, so each
@@ -291,7 +291,7 @@ namespace RalvaVel.GameObjects.Bullets
                                         player.KilledBy = Owner.GamerID;
                                         player.DiedBy = this.BulletType;
                                         Globals.g.GameManager.AddScore(owner.Team);
-                                        Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(ng, ownerGamer, this.BulletType));
+                                        Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(hitGamer, ownerGamer, this.BulletType));
                                         Globals.g.StatsLogger.time_Death(Owner.GamerTag, this.BulletType.ToString());
                                     }
                                 }
@@ -386,9 +386,9 @@ namespace RalvaVel.GameObjects.Bullets
             // Multiplayer
             if (Globals.g.GameType == GameType.MultiPlayer)
             {
-                NetworkGamer plyr = Globals.g.GameManager.Session.FindGamerById(Globals.g.GameManager.Player.GamerID);
+                NetworkGamer localGamer = Globals.g.GameManager.Session.FindGamerById(Globals.g.GameManager.Player.GamerID);
                 NetworkGamer ownerGamer = Globals.g.GameManager.Session.FindGamerById(this.Owner.GamerID);
-                if (ownerGamer == null || plyr == null)
+                if (ownerGamer == null || localGamer == null)
                 {
                     return;
                 }
@@ -421,7 +421,7 @@ namespace RalvaVel.GameObjects.Bullets
                             player.KilledBy = Owner.GamerID;
                             player.DiedBy = BulletType.Nut;
                             Globals.g.GameManager.AddScore(owner.Team);
-                            Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(plyr, ownerGamer, BulletType.Nut));
+                            Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(localGamer, ownerGamer, BulletType.Nut));
                             Globals.g.StatsLogger.time_Death(Owner.GamerTag, this.BulletType.ToString());
                         }
                     }
@@ -471,9 +471,9 @@ namespace RalvaVel.GameObjects.Bullets
             // Multiplayer
             if (Globals.g.GameType == GameType.MultiPlayer)
             {
-                NetworkGamer plyr = Globals.g.GameManager.Session.FindGamerById(Globals.g.GameManager.Player.GamerID);
+                NetworkGamer localGamer = Globals.g.GameManager.Session.FindGamerById(Globals.g.GameManager.Player.GamerID);
                 NetworkGamer ownerGamer = Globals.g.GameManager.Session.FindGamerById(this.Owner.GamerID);
-                if (ownerGamer == null || plyr == null)
+                if (ownerGamer == null || localGamer == null)
                 {
                     return;
                 }
@@ -504,7 +504,7 @@ namespace RalvaVel.GameObjects.Bullets
                             player.KilledBy = Owner.GamerID;
                             player.DiedBy = BulletType.Grenade;
                             Globals.g.GameManager.AddScore(owner.Team);
-                            Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(plyr, ownerGamer, BulletType.Grenade));
+                            Globals.g.GameManager.FeedBackList.Add(new DeathFeedback(localGamer, ownerGamer, BulletType.Grenade));
                             Globals.g.StatsLogger.time_Death(Owner.GamerTag, this.BulletType.ToString());
                         }
                     }

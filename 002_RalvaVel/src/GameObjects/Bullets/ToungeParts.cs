@@ -114,19 +114,19 @@ namespace RalvaVel.GameObjects.Bullets
                         {
 
                             byte gamerID = (byte)geom2.Tag;
-                            NetworkGamer HitPlayer = g.GameManager.Session.FindGamerById(gamerID);
-                            NetworkGamer Player = g.GameManager.Session.FindGamerById(m_Owner.GamerID);
-                            BasePlayer HitPlayerObject = HitPlayer.Tag as BasePlayer;
-                            BasePlayer PlayerObject = Player.Tag as BasePlayer;
+                            NetworkGamer hitGamer = g.GameManager.Session.FindGamerById(gamerID);
+                            NetworkGamer ownerGamer = g.GameManager.Session.FindGamerById(m_Owner.GamerID);
+                            BasePlayer hitPlayer = hitGamer.Tag as BasePlayer;
+                            BasePlayer ownerPlayer = ownerGamer.Tag as BasePlayer;
 
                             // The hit is dropped if either gamer's Tag is not a BasePlayer.
-                            if (PlayerObject == null || HitPlayerObject == null)
+                            if (ownerPlayer == null || hitPlayer == null)
                             {
                                 return true;
                             }
 
                             //knock back effect
-                            if (HitPlayerObject.isLocal)
+                            if (hitPlayer.isLocal)
                             {
                                 float angle = 0;
                                 if (m_Owner.Direction.X < 0)
@@ -138,7 +138,7 @@ namespace RalvaVel.GameObjects.Bullets
                                     angle = (float)((Math.PI / 2));
                                 }
 
-                                ((LocalPlayer)HitPlayerObject).tag_Freeze = true;
+                                ((LocalPlayer)hitPlayer).tag_Freeze = true;
                                
                                 Vector2 force = new Vector2(0, -1);
                                 Matrix orientation = Matrix.CreateRotationZ(m_Owner.ArmRotation+angle);
@@ -147,7 +147,7 @@ namespace RalvaVel.GameObjects.Bullets
                                 // An impulse of -velocity x mass cancels the target's current
                                 // momentum, so the knockback does not depend on how it was already
                                 // moving.
-                                HitPlayerObject.CurrentClass.theBody.ApplyImpulse(HitPlayerObject.CurrentClass.theBody.LinearVelocity * -HitPlayerObject.CurrentClass.theBody.Mass);
+                                hitPlayer.CurrentClass.theBody.ApplyImpulse(hitPlayer.CurrentClass.theBody.LinearVelocity * -hitPlayer.CurrentClass.theBody.Mass);
 
 
                                 Vector2 knockbackForce = new Vector2((float)45000, 0);
@@ -160,24 +160,24 @@ namespace RalvaVel.GameObjects.Bullets
                                 {
                                     knockbackForce.X = -knockbackForce.X;
                                 }
-                                HitPlayerObject.CurrentClass.theBody.ApplyImpulse(ref knockbackForce);
+                                hitPlayer.CurrentClass.theBody.ApplyImpulse(ref knockbackForce);
                                 
-                                HitPlayerObject.Health -= m_Damage;
+                                hitPlayer.Health -= m_Damage;
 
                                 
                                 // On a kill, health is clamped to 0 and the victim respawns. The
                                 // kill is credited to the owner, and the owner's team scores.
-                                if (HitPlayerObject.Health <= 0)
+                                if (hitPlayer.Health <= 0)
                                 {
-                                    g.Game.AudioCaller.SFX_Player_death(Core.SoundEngine.StateController.start, HitPlayerObject.CurrentClass.ClassType);
-                                    HitPlayerObject.Health = 0;
-                                    HitPlayerObject.Respawn(HitPlayerObject.StartPosition);
-                                    HitPlayerObject.Deaths += 1;
-                                    PlayerObject.Kills += 1;
-                                    HitPlayerObject.KilledBy = m_Owner.GamerID;
-                                    HitPlayerObject.DiedBy = BulletType.Tounge;
-                                    g.GameManager.AddScore(PlayerObject.Team);
-                                    g.GameManager.FeedBackList.Add(new DeathFeedback(HitPlayer, Player, BulletType.Tounge));
+                                    g.Game.AudioCaller.SFX_Player_death(Core.SoundEngine.StateController.start, hitPlayer.CurrentClass.ClassType);
+                                    hitPlayer.Health = 0;
+                                    hitPlayer.Respawn(hitPlayer.StartPosition);
+                                    hitPlayer.Deaths += 1;
+                                    ownerPlayer.Kills += 1;
+                                    hitPlayer.KilledBy = m_Owner.GamerID;
+                                    hitPlayer.DiedBy = BulletType.Tounge;
+                                    g.GameManager.AddScore(ownerPlayer.Team);
+                                    g.GameManager.FeedBackList.Add(new DeathFeedback(hitGamer, ownerGamer, BulletType.Tounge));
                                     g.StatsLogger.time_Death(m_Owner.GamerTag, BulletType.Tounge.ToString());
                                 }
                             }

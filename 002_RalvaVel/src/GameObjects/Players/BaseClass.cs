@@ -356,21 +356,21 @@ namespace RalvaVel.GameObjects.Players
         {
             
             // This starts from the class mass, and a remote character adds 1.
-            int sophisticationMod = this.Mass;
+            int bodyMass = this.Mass;
 
             if (!isLocal)
-                sophisticationMod += 1;
+                bodyMass += 1;
 
             switch (ClassType)
             {
                 case ClassType.Light:
-                    CreateLightBody(isLocal, startposition, sophisticationMod);
+                    CreateLightBody(isLocal, startposition, bodyMass);
                     break;
                 case ClassType.Medium:
-                    CreateMediumBody(isLocal, startposition, sophisticationMod);
+                    CreateMediumBody(isLocal, startposition, bodyMass);
                     break;
                 case ClassType.Heavy:
-                    CreateHeavyBody(isLocal, startposition, sophisticationMod);
+                    CreateHeavyBody(isLocal, startposition, bodyMass);
                     break;
             }
 
@@ -392,11 +392,11 @@ namespace RalvaVel.GameObjects.Players
                 // minus 32 tall.
                 Vector2 offset = new Vector2(0, -(this.Texture.Width * 0.25f + 2));
 
-                float height = (float)this.Texture.Width;
-                float width = (float)this.Texture.Height - ((float)this.Texture.Width * 0.5f);
+                float boxWidth = (float)this.Texture.Width;
+                float boxHeight = (float)this.Texture.Height - ((float)this.Texture.Width * 0.5f);
 
-                this.theBody = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(height, width, (float)(this.Mass * 0.5));
-                this.theGeom = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateRectangleGeom(RalvaVel.Globals.g.PhysicSimulator, theBody, height, width, offset, 0);
+                this.theBody = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(boxWidth, boxHeight, (float)(this.Mass * 0.5));
+                this.theGeom = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateRectangleGeom(RalvaVel.Globals.g.PhysicSimulator, theBody, boxWidth, boxHeight, offset, 0);
 
                 // From here on theBody refers to the body that the geometry is actually attached
                 // to.
@@ -459,11 +459,11 @@ namespace RalvaVel.GameObjects.Players
                 // shorter by 0.6 of the texture width.
                 Vector2 offset = new Vector2(0, -(this.Texture.Width * 0.25f + 4));
 
-                float height = (float)this.Texture.Width;
-                float width = (float)this.Texture.Height - ((float)this.Texture.Width * 0.6f);
+                float boxWidth = (float)this.Texture.Width;
+                float boxHeight = (float)this.Texture.Height - ((float)this.Texture.Width * 0.6f);
 
-                this.theBody = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(height, width, (float)(this.Mass * 0.5));
-                this.theGeom = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateRectangleGeom(RalvaVel.Globals.g.PhysicSimulator, theBody, height, width, offset, 0);
+                this.theBody = FarseerGames.FarseerPhysics.Factories.BodyFactory.Instance.CreateRectangleBody(boxWidth, boxHeight, (float)(this.Mass * 0.5));
+                this.theGeom = FarseerGames.FarseerPhysics.Factories.GeomFactory.Instance.CreateRectangleGeom(RalvaVel.Globals.g.PhysicSimulator, theBody, boxWidth, boxHeight, offset, 0);
 
                 this.theBody = this.theGeom.Body;
 
@@ -685,29 +685,29 @@ namespace RalvaVel.GameObjects.Players
                 this.MaxSpeed = new Vector2(RalvaVel.Globals.g.gameStats.MaxSpeedX, RalvaVel.Globals.g.gameStats.MaxSpeedY);
 
             }
-            Vector2 mSpeed = new Vector2((this.Speed) * direction, 0);
+            Vector2 moveForce = new Vector2((this.Speed) * direction, 0);
             // This maps stick deflection to a frame-time factor of 2 - |direction|. Full
             // deflection (±1) gives 1, half (±0.5) gives 1.5, and near zero gives about 2.
-            float dir = direction;
-            if (dir < 0)
+            float frameTimeFactor = direction;
+            if (frameTimeFactor < 0)
             {
-                dir = -dir;
-                dir = 1 - dir;
+                frameTimeFactor = -frameTimeFactor;
+                frameTimeFactor = 1 - frameTimeFactor;
             }
             else
             {
-                dir = 1 - dir;
+                frameTimeFactor = 1 - frameTimeFactor;
             }
-            dir += 1;
+            frameTimeFactor += 1;
 
             // The run animations play at 40 ms per frame at full deflection, 60 ms at half and
             // about 80 ms near rest, so the legs slow down with a light stick.
-            ClassAnimtation.Animation_Run_Body_Left.MillisecondsPerFrame = (int)(40 * dir);
-            ClassAnimtation.Animation_Run_Feet.MillisecondsPerFrame = (int)(40*dir);
-            ClassAnimtation.Animation_Run_Head.MillisecondsPerFrame = (int)(40 * dir);
+            ClassAnimtation.Animation_Run_Body_Left.MillisecondsPerFrame = (int)(40 * frameTimeFactor);
+            ClassAnimtation.Animation_Run_Feet.MillisecondsPerFrame = (int)(40*frameTimeFactor);
+            ClassAnimtation.Animation_Run_Head.MillisecondsPerFrame = (int)(40 * frameTimeFactor);
             if (this.ClassType == ClassType.Light)
             {
-                ClassAnimtation.AnimRunningAttackBody.MillisecondsPerFrame = (int)(40*dir);
+                ClassAnimtation.AnimRunningAttackBody.MillisecondsPerFrame = (int)(40*frameTimeFactor);
             }
             bool turned = false;
 
@@ -726,13 +726,13 @@ namespace RalvaVel.GameObjects.Players
                     this.theBody.ClearForce();
                     if (this.segwayBody != null)
                         this.segwayBody.AngularVelocity = 0;
-                    mSpeed.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
+                    moveForce.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
                     // Here TurnForce is applied only outside the speed limit. Inside the limit,
-                    // the check below applies the same mSpeed, so the turning force is used in
+                    // the check below applies the same moveForce, so the turning force is used in
                     // both cases.
                     if ((theBody.LinearVelocity.X > MaxSpeed.X) || (theBody.LinearVelocity.X < -MaxSpeed.X))
                     {
-                        theBody.ApplyForce(ref mSpeed);
+                        theBody.ApplyForce(ref moveForce);
                     }
                 }
             }
@@ -749,10 +749,10 @@ namespace RalvaVel.GameObjects.Players
                     this.theBody.ClearForce();
                     if (this.segwayBody != null)
                         this.segwayBody.AngularVelocity = 0;
-                    mSpeed.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
+                    moveForce.X = (RalvaVel.Globals.g.gameStats.TurnForce) * direction;
                     if ((theBody.LinearVelocity.X > MaxSpeed.X) || (theBody.LinearVelocity.X < -MaxSpeed.X))
                     {
-                        theBody.ApplyForce(ref mSpeed);
+                        theBody.ApplyForce(ref moveForce);
                     }
                 }
             }
@@ -769,7 +769,7 @@ namespace RalvaVel.GameObjects.Players
             }
             if (theBody.LinearVelocity.X < MaxSpeed.X && theBody.LinearVelocity.X > -MaxSpeed.X)
             {
-                theBody.ApplyForce(ref mSpeed);
+                theBody.ApplyForce(ref moveForce);
             }
             // Footstep sounds fire on run frames 4 and 10. LastFrame stops a frame that stays on
             // screen across several updates from replaying the sound.
@@ -777,12 +777,12 @@ namespace RalvaVel.GameObjects.Players
             {
                 if (!this.Jumping)
                 {
-                    int checker = ClassAnimtation.Animation_Run_Feet.FrameIndex;
-                    if (this.LastFrame != checker)
+                    int frameIndex = ClassAnimtation.Animation_Run_Feet.FrameIndex;
+                    if (this.LastFrame != frameIndex)
                     {
                         RalvaVel.Globals.g.Game.AudioCaller.SFX_Player_Move(m_FloorMaterial, RalvaVel.Core.SoundEngine.StateController.start);
                     }
-                    this.LastFrame = checker;
+                    this.LastFrame = frameIndex;
                 }
             }
             // The horizontal velocity is clamped after every force, so the speed limit holds even
@@ -898,9 +898,9 @@ namespace RalvaVel.GameObjects.Players
             // A string tag on the touched geometry names the floor material used by the jump, step
             // and land sounds and by the dust effects. Other tag types leave the previous material
             // in place.
-            Type dT = (geom2.Tag).GetType();
+            Type tagType = (geom2.Tag).GetType();
 
-            if (dT.Name == "String")
+            if (tagType.Name == "String")
             {
                 m_FloorMaterial = geom2.Tag as string;
             }
@@ -961,7 +961,7 @@ namespace RalvaVel.GameObjects.Players
             // A contact whose tag is the byte 0 does not count as ground. The character is put
             // back into the air and the contact is rejected. The landing effects above have
             // already run for it.
-            if (dT.Name == "Byte")
+            if (tagType.Name == "Byte")
             {
                 if ((byte)geom2.Tag == 0)
                 {

@@ -255,7 +255,7 @@ namespace RalvaVel.GameObjects.Players
                 }
             }
             
-			float t;
+			float leftTrigger;
 			if(CurrentClass != null)
 			{	
 				if(theRespawn)
@@ -326,9 +326,9 @@ namespace RalvaVel.GameObjects.Players
 			            else
 			            {
 			                ArmVector = Input.GetRightThumbStickVector(controllingPlayer, out ignoreMe);
-							t = Input.IsNewTriggerPressed(Triggers.Left,controllingPlayer, out ignoreMe);
+							leftTrigger = Input.IsNewTriggerPressed(Triggers.Left,controllingPlayer, out ignoreMe);
 				
-				        	if (t > 0.5f)
+				        	if (leftTrigger > 0.5f)
 							{
 								if (CurrentClass.Jumping == false)
 									CurrentClass.Jump();
@@ -453,16 +453,16 @@ namespace RalvaVel.GameObjects.Players
 				return;
 			}
 			// Counts teammates within HealingDistance; the squared distance is compared to the
-			// squared range to avoid a square root. This player is excluded by the test != this
-			// check.
+			// squared range to avoid a square root. This player is excluded by the
+			// otherPlayer != this check.
 			int friendlies = 0;
 			foreach (NetworkGamer gamer in g.GameManager.Session.AllGamers)
 			{				
-				// Every gamer in the session must carry a BasePlayer tag, or test is null and the
-				// distance call fails.
-				BasePlayer test = gamer.Tag as BasePlayer;
-				float check = Vector2.DistanceSquared(test.Position,Position);
-				if (check <= Math.Pow(m_HealDistance,2) && test != this && test.Team == Team)
+				// Every gamer in the session must carry a BasePlayer tag, or otherPlayer is null and
+				// the distance call fails.
+				BasePlayer otherPlayer = gamer.Tag as BasePlayer;
+				float distanceSquared = Vector2.DistanceSquared(otherPlayer.Position,Position);
+				if (distanceSquared <= Math.Pow(m_HealDistance,2) && otherPlayer != this && otherPlayer.Team == Team)
 				{
 					friendlies++;
 				}
