@@ -331,10 +331,10 @@ namespace RalvaVel.Core.Network
 
         private void ReadDeathInfo(NetworkGamer gamer, BasePlayer player)
         {
-            byte obj = PacketReader.ReadByte();
-            BulletType bul = (BulletType)PacketReader.ReadByte();
+            byte killerId = PacketReader.ReadByte();
+            BulletType bulletType = (BulletType)PacketReader.ReadByte();
 
-            NetworkGamer killerGamer = this.Session.FindGamerById(obj);
+            NetworkGamer killerGamer = this.Session.FindGamerById(killerId);
 
             if (killerGamer == null)
             {
@@ -342,7 +342,7 @@ namespace RalvaVel.Core.Network
                 return;
             }
 
-            g.GameManager.FeedBackList.Add(new DeathFeedback(gamer, killerGamer, bul));
+            g.GameManager.FeedBackList.Add(new DeathFeedback(gamer, killerGamer, bulletType));
 
             player.theRespawn = true;
             
@@ -369,18 +369,18 @@ namespace RalvaVel.Core.Network
 
         private void ReadTeamInfo(BasePlayer player)
         {
-            int Input = PacketReader.ReadByte();
-            if (Input != (int)player.Team && player.Team != GameManager.Team.None)
+            int team = PacketReader.ReadByte();
+            if (team != (int)player.Team && player.Team != GameManager.Team.None)
                 g.GameManager.FeedBackList.Add(new SessionFeedback(player.GamerTag, "Swapped team", Color.LightYellow));
-            player.Team = (GameManager.Team)Input;
+            player.Team = (GameManager.Team)team;
         }
 
         private void ReadClassInfo(BasePlayer player)
         {
 
-            int Input = PacketReader.ReadByte();
-            int Input1 = PacketReader.ReadByte();
-            player.ChangeCurrentClass(Input, Input1);
+            int classType = PacketReader.ReadByte();
+            int head = PacketReader.ReadByte();
+            player.ChangeCurrentClass(classType, head);
         }
 
         private void ReadShootInfo(BasePlayer player)

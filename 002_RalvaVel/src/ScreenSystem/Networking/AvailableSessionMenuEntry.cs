@@ -78,11 +78,11 @@ namespace RalvaVel.ScreenSystem.Networking
             SetVaribles();
 
             // update slots if there is space
-            int SlotsLeft = session.CurrentGamerCount + session.OpenPublicGamerSlots;
+            int totalSlots = session.CurrentGamerCount + session.OpenPublicGamerSlots;
 
             // set all the debug text
             Host = session.HostGamertag;
-            Slots = session.CurrentGamerCount.ToString() + "/" + SlotsLeft.ToString();
+            Slots = session.CurrentGamerCount.ToString() + "/" + totalSlots.ToString();
             // Slot 0 holds the level and slot 1 the time, the same layout LobbyScreen writes when
             // properties is 0.
             int? levelIndex = session.SessionProperties[0];

@@ -346,11 +346,11 @@ namespace RalvaVel.ScreenSystem.Networking
         /// </summary>
         void HandleMenuCancel(LocalNetworkGamer gamer)
         {
-            // terminator is the index of the signed in gamer
-            PlayerIndex terminator = gamer.SignedInGamer.PlayerIndex;
+            // playerIndex is the index of the signed in gamer
+            PlayerIndex playerIndex = gamer.SignedInGamer.PlayerIndex;
 
             // make the gamer leave the game
-            NetworkSessionComponent.LeaveSession(ScreenManager, terminator);
+            NetworkSessionComponent.LeaveSession(ScreenManager, playerIndex);
         }
 
 
