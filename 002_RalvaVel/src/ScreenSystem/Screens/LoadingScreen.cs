@@ -127,11 +127,11 @@ namespace RalvaVel.ScreenSystem.Screens
 
                 // graphicsDevice stays null: MonoGame's OpenGL device can only be used on the game's
                 // thread, so the worker updates the animation and the session but draws nothing.
-                System.IServiceProvider ser = screenManager.Game.Services;
+                System.IServiceProvider services = screenManager.Game.Services;
                 networkSession = (NetworkSession)
-                    ser.GetService(typeof(NetworkSession));
+                    services.GetService(typeof(NetworkSession));
                 messageDisplay = (IMessageDisplay)
-                    ser.GetService(typeof(IMessageDisplay));
+                    services.GetService(typeof(IMessageDisplay));
             }
         }
 
@@ -303,13 +303,13 @@ namespace RalvaVel.ScreenSystem.Screens
         /// </summary>
         void BackgroundWorkerThread()
         {
-            long timestop = System.Diagnostics.Stopwatch.GetTimestamp();
+            long lastTime = System.Diagnostics.Stopwatch.GetTimestamp();
 
             // WaitOne(33) makes the loop run at about 30 frames per second and returns true once
             // exit is signalled.
             while (!backgroundThreadExit.WaitOne(33))
             {
-                GameTime gameTime = GetGameTime(ref timestop);
+                GameTime gameTime = GetGameTime(ref lastTime);
 
                 UpdateLoadAnimation(gameTime);
 

@@ -48,7 +48,7 @@ namespace RalvaVel.ScreenSystem.Screens
             MenuEntry exitMenuEntry = new MenuEntry("Exit Game");
 
             // Hook up menu event handlers.
-            playGameMenuEntry.Selected += tpEntry_Selected;
+            playGameMenuEntry.Selected += PlayGameMenuEntrySelected;
             // Exit Game goes through the same confirmation box as pressing cancel on the menu.
             exitMenuEntry.Selected += OnCancel;
             findGameMenuEntry.Selected += FindSessionsMenuEntrySelected;
@@ -91,7 +91,7 @@ namespace RalvaVel.ScreenSystem.Screens
             // integer division drops the half pixel of an odd size.
             m_ArrowOrigin = new Vector2(m_Arrow.Width / 2, m_Arrow.Height / 2); //Center of the arrow
         }
-        void tpEntry_Selected(object sender, PlayerIndexEventArgs e)
+        void PlayGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new SinglePlayerScreen());
         }

@@ -127,8 +127,8 @@ namespace RalvaVel.ScreenSystem.Screens
 
             // Both button glyphs sit 130 pixels above the bottom: the right one 150 from the right
             // edge, the left one 75 from the left.
-            Vector2 AButton = new Vector2(viewport.Width - 150, viewport.Height - 130);
-            Vector2 BButton = new Vector2(75, viewport.Height - 130);
+            Vector2 BButton = new Vector2(viewport.Width - 150, viewport.Height - 130);
+            Vector2 AButton = new Vector2(75, viewport.Height - 130);
             // This origin lifts each string by half a line spacing; the division is done in
             // integers before the cast.
             Vector2 origin = new Vector2(0, (float)(font.LineSpacing / 2));
@@ -148,24 +148,24 @@ namespace RalvaVel.ScreenSystem.Screens
             // With usage text the left slot is labelled Yes and the right slot No; otherwise only
             // the right slot is drawn, labelled Back.
             if(includeExtras) {
-                batch.DrawString(Globals.g.XboxFont, "'", BButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
+                batch.DrawString(Globals.g.XboxFont, "'", AButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
                 // Each label starts at its glyph position plus half the measured glyph width,
                 // minus 12 pixels.
-                BButton.X += (ButtonOrigin.X - 12f);
-                batch.DrawString(font, "Yes", BButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
-                batch.DrawString(font, "Yes", BButton, color, 0, origin, 1, SpriteEffects.None, 0);
-            
-                batch.DrawString(RalvaVel.Globals.g.XboxFont, ")", AButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
                 AButton.X += (ButtonOrigin.X - 12f);
-                batch.DrawString(font, "No" , AButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
-                batch.DrawString(font, "No", AButton, color, 0, origin, 1, SpriteEffects.None, 0);
+                batch.DrawString(font, "Yes", AButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
+                batch.DrawString(font, "Yes", AButton, color, 0, origin, 1, SpriteEffects.None, 0);
+            
+                batch.DrawString(RalvaVel.Globals.g.XboxFont, ")", BButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
+                BButton.X += (ButtonOrigin.X - 12f);
+                batch.DrawString(font, "No" , BButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
+                batch.DrawString(font, "No", BButton, color, 0, origin, 1, SpriteEffects.None, 0);
             }
             else
             {
-                batch.DrawString(Globals.g.XboxFont, ")", AButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
-                AButton.X += (ButtonOrigin.X - 12f);
-                batch.DrawString(font, "Back", AButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
-                batch.DrawString(font, "Back", AButton, color, 0, origin, 1, SpriteEffects.None, 0);
+                batch.DrawString(Globals.g.XboxFont, ")", BButton, new Color(Color.White, TransitionAlpha), 0f, ButtonOrigin, 0.5f, SpriteEffects.None, 0);
+                BButton.X += (ButtonOrigin.X - 12f);
+                batch.DrawString(font, "Back", BButton + Vector2.One, new Color(Color.Black, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
+                batch.DrawString(font, "Back", BButton, color, 0, origin, 1, SpriteEffects.None, 0);
             }
             batch.End();
         }

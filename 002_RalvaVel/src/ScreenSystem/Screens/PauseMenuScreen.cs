@@ -59,15 +59,15 @@ namespace RalvaVel.ScreenSystem.Screens
             // the same leave handler.
             string menuText = networkSession.IsHost ? Resources.EndGame : Resources.LeaveGame;
 
-            MenuEntry bonusSeletionEntry = new MenuEntry(menuText);
-            bonusSeletionEntry.Selected += LeaveSessionMenuEntrySelected;
+            MenuEntry leaveSessionMenuEntry = new MenuEntry(menuText);
+            leaveSessionMenuEntry.Selected += LeaveSessionMenuEntrySelected;
 
             // The order of these calls is the order the entries appear on the menu.
             MenuEntries.Add(resumeGameMenuEntry);
             MenuEntries.Add(swapTeam);
             MenuEntries.Add(changeClass);
             MenuEntries.Add(voiceEnableMenuEntry);
-            MenuEntries.Add(bonusSeletionEntry);
+            MenuEntries.Add(leaveSessionMenuEntry);
         }
 
         void voiceEnableMenuSelected(object sender, PlayerIndexEventArgs e)

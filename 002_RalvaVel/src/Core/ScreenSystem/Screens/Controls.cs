@@ -17,7 +17,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
     {
         #region variables
         /// <summary>
-        /// Not read or written by any code shown here.
+        /// Never read or written.
         /// </summary>
         private bool changed;
         #endregion
@@ -104,15 +104,15 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             spriteBatch.Begin();
 
             // Rows are spaced by a quarter of the glyph font's line spacing plus 10 pixels, since
-            // each step adds Point * 0.5f + 10.
-            float Point = g.XboxFont.LineSpacing * 0.5f;
+            // each step adds halfLineSpacing * 0.5f + 10.
+            float halfLineSpacing = g.XboxFont.LineSpacing * 0.5f;
             Vector2 controlPos = new Vector2();
 
             if (Preset == 1)
             {
                 // Outside a popup the glyph column shifts 100 pixels right to clear the menu
                 // entries; as a popup it shifts 40 pixels down instead.
-                controlPos = new Vector2(viewport.Width / 2, pos.Y + Point * 0.5f + 10);
+                controlPos = new Vector2(viewport.Width / 2, pos.Y + halfLineSpacing * 0.5f + 10);
                 if (!IsPopup)
                     controlPos.X += 100;
                 else
@@ -140,7 +140,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Move/Turn/Aim", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("'") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "'", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.5f, SpriteEffects.None, 0);
 
@@ -156,7 +156,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 origin.X = 0;
                 spriteBatch.DrawString(g.MenuFont20, "Jump", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("+") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "+", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.28f, SpriteEffects.None, 0);
 
@@ -173,7 +173,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Fire", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("*") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "*", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.3f, SpriteEffects.None, 0);
 
@@ -190,7 +190,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Secondary Fire", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("(") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "(", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.5f, SpriteEffects.None, 0);
 
@@ -209,7 +209,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 // Two glyphs share this row, 25 pixels either side of the column; the final -25
                 // restores the column for the labels and any later row.
                 controlPos.X -= 25;
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("#") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "#", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.5f, SpriteEffects.None, 0);
 
@@ -234,7 +234,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             {
                 // The advanced preset has one more row than the simple one, so as a popup it moves
                 // down only 20 pixels instead of 40.
-                controlPos = new Vector2(viewport.Width / 2, pos.Y + Point * 0.5f + 10);
+                controlPos = new Vector2(viewport.Width / 2, pos.Y + halfLineSpacing * 0.5f + 10);
                 if (!IsPopup)
                     controlPos.X += 100;
                 else
@@ -255,7 +255,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 origin.X = 0;
                 spriteBatch.DrawString(g.MenuFont20, "Move your character", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("\"") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "\"", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.28f, SpriteEffects.None, 0);
 
@@ -272,7 +272,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Turn/Aim", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString(",") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, ",", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.28f, SpriteEffects.None, 0);
 
@@ -288,7 +288,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 origin.X = 0;
                 spriteBatch.DrawString(g.MenuFont20, "Jump", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("+") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "+", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.28f, SpriteEffects.None, 0);
 
@@ -305,7 +305,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Fire", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("*") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "*", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.3f, SpriteEffects.None, 0);
 
@@ -322,7 +322,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Secondary Fire", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
 
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("(") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "(", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.5f, SpriteEffects.None, 0);
 
@@ -339,7 +339,7 @@ namespace RalvaVel.Core.ScreenSystem.Screens
                 spriteBatch.DrawString(g.MenuFont20, "Show Scoreboard", pos, new Color(Color.White, TransitionAlpha), 0, origin, 1, SpriteEffects.None, 0);
 
                 controlPos.X -= 25;
-                controlPos.Y += Point * 0.5f + 10;
+                controlPos.Y += halfLineSpacing * 0.5f + 10;
                 origin = g.XboxFont.MeasureString("#") * 0.5f;
                 spriteBatch.DrawString(g.XboxFont, "#", controlPos, new Color(Color.White, TransitionAlpha), 0, origin, 0.5f, SpriteEffects.None, 0);
 

@@ -67,15 +67,15 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             m_bgRec = new Rectangle(Globals.g.ScreenView.X, Globals.g.ScreenView.Height / 4 - 20, Globals.g.ScreenView.Width, Globals.g.ScreenView.Height / 2);
             // The border's vertical centre sits on the top edge of the popup. It is moved down by
             // the popup height to draw the bottom edge.
-            Rectangle m_borderRec = new Rectangle(Globals.g.ScreenView.X, Globals.g.ScreenView.Height / 4 - 20 - m_Border.Height / 2, Globals.g.ScreenView.Width, m_Border.Height);
+            Rectangle borderRec = new Rectangle(Globals.g.ScreenView.X, Globals.g.ScreenView.Height / 4 - 20 - m_Border.Height / 2, Globals.g.ScreenView.Width, m_Border.Height);
 
             // Draw borders
             Globals.g.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
 
-            Globals.g.SpriteBatch.Draw(m_Border, m_borderRec, null, Color.White, 0, Vector2.Zero, SpriteEffects.None, 0);
-            m_borderRec.Y += m_bgRec.Height;
-            Globals.g.SpriteBatch.Draw(m_Border, m_borderRec, null, Color.White, 0, Vector2.Zero, SpriteEffects.None, 0);
+            Globals.g.SpriteBatch.Draw(m_Border, borderRec, null, Color.White, 0, Vector2.Zero, SpriteEffects.None, 0);
+            borderRec.Y += m_bgRec.Height;
+            Globals.g.SpriteBatch.Draw(m_Border, borderRec, null, Color.White, 0, Vector2.Zero, SpriteEffects.None, 0);
 
             // Draw Background
             Globals.g.SpriteBatch.Draw(m_bgTex, m_bgRec, null, new Color(0, 0, 0, 125), 0, Vector2.Zero, SpriteEffects.None, 1);
@@ -102,27 +102,27 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, text, position + Vector2.One, Color.Black, 0, origin, 1, SpriteEffects.None, 0.5f);
 
             // Scores other than 1 to 3 leave the text as "Grade: " in white.
-            Color gradientCol = Color.White;
+            Color gradeColor = Color.White;
             // Draw the grade
             if (m_Score == 3)
             {
                 text = "A";
-                gradientCol = Color.Yellow;
+                gradeColor = Color.Yellow;
             }
             else if (m_Score == 2)
             {
                 text = "B";
-                gradientCol = Color.Yellow;
+                gradeColor = Color.Yellow;
             }
             else if (m_Score == 1)
             {
                 text = "C";
-                gradientCol = Color.Yellow;
+                gradeColor = Color.Yellow;
             }
             origin = Globals.g.GameFont.MeasureString(text) * 0.5f;
             position = new Vector2(Globals.g.ScreenView.Width * 0.5f + 50, m_bgRec.Y + origin.Y * 2 + 175);
             // Rotated 0.383 radians, about 22 degrees, and scaled to 1.8.
-            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, text, position, gradientCol, 0.383f, origin, 1.8f, SpriteEffects.None, 0);
+            Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, text, position, gradeColor, 0.383f, origin, 1.8f, SpriteEffects.None, 0);
             Globals.g.SpriteBatch.DrawString(Globals.g.GameFont, text, position + Vector2.One, Color.Black, 0.383f, origin, 1.8f, SpriteEffects.None, 0.5f);
 
 
@@ -139,22 +139,22 @@ namespace RalvaVel.Core.ScreenSystem.Screens
             // GameTimer is converted to text and the digits after the decimal separator are used
             // as the hundredths. For example, "12.3456" gives "34" and "12.3" gives "30".
             Milliseconds = Globals.g.spManager.GameTimer.ToString();
-            var numberOfBits = Milliseconds;
+            var timerText = Milliseconds;
             // The current culture's separator is used because ToString formats with it.
-            if (numberOfBits.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
+            if (timerText.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
             {
-                int posStart = numberOfBits.IndexOf(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                int posStart = timerText.IndexOf(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 // A value ending in the separator with no digits after it keeps the full timer
                 // string.
-                if (numberOfBits.Length > posStart + 2)
+                if (timerText.Length > posStart + 2)
                 {
                     // we already have 2 decimal places - we are perfect
-                    Milliseconds = numberOfBits.Substring(posStart + 1, 2);
+                    Milliseconds = timerText.Substring(posStart + 1, 2);
                 }
-                else if (numberOfBits.Length > posStart + 1)
+                else if (timerText.Length > posStart + 1)
                 {
                     // only display one decimal place;
-                    Milliseconds = numberOfBits.Substring(posStart + 1, 1) + "0";
+                    Milliseconds = timerText.Substring(posStart + 1, 1) + "0";
                 }
             }
             else
