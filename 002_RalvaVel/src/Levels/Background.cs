@@ -19,7 +19,7 @@ namespace RalvaVel.Levels
         private Vector2 Offset = new Vector2(0);
         private List<Texture2D> Backgrounds = new List<Texture2D>();
 
-        private List<ParallaxLayer> ParallaxLayer  = new List<ParallaxLayer>();
+        private List<ParallaxLayer> ParallaxLayers  = new List<ParallaxLayer>();
 
 
         public Background(string levelpath,int level)
@@ -32,15 +32,15 @@ namespace RalvaVel.Levels
         {
 
                 // Listed order matters: earlier entries get the higher layer depth in Draw.
-                ParallaxLayer.Add(new ParallaxLayer(Levelpath + "BackGround\\bakgrund_01", Levelpath + "BackGround\\bakgrund_02", new Vector2(-1024, -750), new Vector2(2, 2), 3, 0.3f));
-                ParallaxLayer.Add(new ParallaxLayer(Levelpath + "Background\\tree_01", Levelpath + "BackGround\\tree_02", new Vector2(-1024, 292), new Vector2(1, 1), 6, 0.2f));
+                ParallaxLayers.Add(new ParallaxLayer(Levelpath + "BackGround\\bakgrund_01", Levelpath + "BackGround\\bakgrund_02", new Vector2(-1024, -750), new Vector2(2, 2), 3, 0.3f));
+                ParallaxLayers.Add(new ParallaxLayer(Levelpath + "Background\\tree_01", Levelpath + "BackGround\\tree_02", new Vector2(-1024, 292), new Vector2(1, 1), 6, 0.2f));
 
             }
 
             if(level==1)
             {
-                ParallaxLayer.Add(new ParallaxLayer(Levelpath + "BackGround\\bakgrund_01", Levelpath + "BackGround\\bakgrund_02", new Vector2(-1024, -750), new Vector2(2, 1.5f), 3, 0.3f));
-                ParallaxLayer.Add(new ParallaxLayer(Levelpath + "Background\\tree_01", Levelpath + "BackGround\\tree_02", new Vector2(-1024, -260), new Vector2(1, 1), 6, 0.2f));
+                ParallaxLayers.Add(new ParallaxLayer(Levelpath + "BackGround\\bakgrund_01", Levelpath + "BackGround\\bakgrund_02", new Vector2(-1024, -750), new Vector2(2, 1.5f), 3, 0.3f));
+                ParallaxLayers.Add(new ParallaxLayer(Levelpath + "Background\\tree_01", Levelpath + "BackGround\\tree_02", new Vector2(-1024, -260), new Vector2(1, 1), 6, 0.2f));
             }
         }
 
@@ -53,7 +53,7 @@ namespace RalvaVel.Levels
 
         public void Update(GameTime gameTime)
         {
-            foreach (ParallaxLayer iter in ParallaxLayer)
+            foreach (ParallaxLayer iter in ParallaxLayers)
             {
                 iter.Update(gameTime);
             }
@@ -62,7 +62,7 @@ namespace RalvaVel.Levels
         public override void Draw(GameTime gameTime)
         {
             int count = 0;
-            foreach (ParallaxLayer iter in ParallaxLayer)
+            foreach (ParallaxLayer iter in ParallaxLayers)
             {
                 // Depth drops by 0.1 per layer, so with Layer 1.0 the first gets 1.0 and the
                 // second 0.9.

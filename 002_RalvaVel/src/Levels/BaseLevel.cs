@@ -196,20 +196,20 @@ namespace RalvaVel.Levels
                         if (hitboxArray[row, col].ToString().Length > 1)
                         {
                             #region Mirrored tile
-                            bool isDirty = false;
+                            bool isDirt = false;
                             SpriteEffects effect = SpriteEffects.None;
-                            string number_ = hitboxArray[row, col].ToString();
+                            string tileNumber = hitboxArray[row, col].ToString();
 
                             if (this.GetType().Name == "Level_00") //97 - 110
                             {
-                                if (number_.Contains("4") || number_.Contains("5") || number_.Contains("6") || number_.Contains("7"))
+                                if (tileNumber.Contains("4") || tileNumber.Contains("5") || tileNumber.Contains("6") || tileNumber.Contains("7"))
                                 {
                                     string testString = "4567";
                                     int index = -1;
 
-                                    index = number_.IndexOfAny(testString.ToCharArray());
+                                    index = tileNumber.IndexOfAny(testString.ToCharArray());
                                     if (index == 0)
-                                        index = number_.LastIndexOfAny(testString.ToCharArray());
+                                        index = tileNumber.LastIndexOfAny(testString.ToCharArray());
 
                                     if (index > 0)
                                     {
@@ -217,16 +217,16 @@ namespace RalvaVel.Levels
                                         switch (col)
                                         {
                                             case 4:
-                                                number_ = hitboxArray[row, col - 1].ToString();
+                                                tileNumber = hitboxArray[row, col - 1].ToString();
                                                 break;
                                             case 5:
-                                                number_ = hitboxArray[row, col - 3].ToString();
+                                                tileNumber = hitboxArray[row, col - 3].ToString();
                                                 break;
                                             case 6:
-                                                number_ = hitboxArray[row, col - 5].ToString();
+                                                tileNumber = hitboxArray[row, col - 5].ToString();
                                                 break;
                                             case 7:
-                                                number_ = hitboxArray[row, col - 7].ToString();
+                                                tileNumber = hitboxArray[row, col - 7].ToString();
                                                 break;
                                         }
 
@@ -236,33 +236,33 @@ namespace RalvaVel.Levels
                             }
                             else if (this.GetType().Name == "Level_01") //17 - 34
                             {
-                                if (number_.Contains("5") || number_.Contains("6") || number_.Contains("7") || number_.Contains("8") || number_.Contains("9"))
+                                if (tileNumber.Contains("5") || tileNumber.Contains("6") || tileNumber.Contains("7") || tileNumber.Contains("8") || tileNumber.Contains("9"))
                                 {
                                     string testString = "56789";
                                     int index = -1;
 
-                                    index = number_.IndexOfAny(testString.ToCharArray());
+                                    index = tileNumber.IndexOfAny(testString.ToCharArray());
                                     if (index == 0)
-                                        index = number_.LastIndexOfAny(testString.ToCharArray());
+                                        index = tileNumber.LastIndexOfAny(testString.ToCharArray());
 
                                     if (index > 0)
                                     {
                                         switch (col)
                                         {
                                             case 5:
-                                                number_ = hitboxArray[row, col - 1].ToString();
+                                                tileNumber = hitboxArray[row, col - 1].ToString();
                                                 break;
                                             case 6:
-                                                number_ = hitboxArray[row, col - 3].ToString();
+                                                tileNumber = hitboxArray[row, col - 3].ToString();
                                                 break;
                                             case 7:
-                                                number_ = hitboxArray[row, col - 5].ToString();
+                                                tileNumber = hitboxArray[row, col - 5].ToString();
                                                 break;
                                             case 8:
-                                                number_ = hitboxArray[row, col - 7].ToString();
+                                                tileNumber = hitboxArray[row, col - 7].ToString();
                                                 break;
                                             case 9:
-                                                number_ = hitboxArray[row, col - 9].ToString();
+                                                tileNumber = hitboxArray[row, col - 9].ToString();
                                                 break;
                                         }
 
@@ -270,9 +270,9 @@ namespace RalvaVel.Levels
                                     }
 
                                     //19 dirt border
-                                    if (number_.IndexOf("6") == 0)
+                                    if (tileNumber.IndexOf("6") == 0)
                                     {
-                                        isDirty = true;
+                                        isDirt = true;
                                     }
                                 }
                             }
@@ -282,15 +282,15 @@ namespace RalvaVel.Levels
                             float posX = BaseLevel.TileWidth * col;
                             float posY = BaseLevel.TileHeight * row;
 
-                            if (number_.Contains("0") || isDirty)
+                            if (tileNumber.Contains("0") || isDirt)
                             {
                                 //Creates geometry in every 0
                                 CreateTileGeometry(new Vector2(posX, posY), "Dirt");
                             }
 
-                            CreateTileOverlay(number, row, col, TilePosition, 0.001f + layerID * 0.0001f, Folder + overlay + "Frontlayer\\" + number_, effect);
+                            CreateTileOverlay(number, row, col, TilePosition, 0.001f + layerID * 0.0001f, Folder + overlay + "Frontlayer\\" + tileNumber, effect);
 
-                            CreateTileOverlay(number, row, col, TilePosition, 0.9f, Folder + overlay + "Backlayer\\" + number_, effect);
+                            CreateTileOverlay(number, row, col, TilePosition, 0.9f, Folder + overlay + "Backlayer\\" + tileNumber, effect);
 
                             //number of unique des layer geometries
                             layerID++;

@@ -305,7 +305,7 @@ namespace RalvaVel.Core.Graphics
                 // The squirrel head comes from the saved settings, shifted by one so the index
                 // starts at 1. A setting of 0 loads "Heads/squirrel_head_idle_1", and a setting of
                 // 2 loads "..._3".
-                int Temp = RalvaVel.Globals.g.settings.SquirrelPlayerHead + 1;
+                int headNumber = RalvaVel.Globals.g.settings.SquirrelPlayerHead + 1;
                 string Path = "Players/Squirrel/";
                 m_animAtk = new Animation("Attack", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_gun"), new Point(39, 39), new Point(1, 1), 40, 0, 1, false);
                 m_animHandControl.PlayAnimation(m_animAtk);
@@ -313,24 +313,24 @@ namespace RalvaVel.Core.Graphics
                 #region Idle
                 m_animIdleBody = new Animation("Idle_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_body_idle"), new Point(100, 100), new Point(3, 4), 50, 1, 12, true);
                 m_animIdleFeet = new Animation("Idle_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_legs_idle"), new Point(100, 100), new Point(3, 4), 50, 1, 12, true);
-                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_idle_" + Temp.ToString()), new Point(100, 100), new Point(3, 4), 50, 1, 12, true);
+                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_idle_" + headNumber.ToString()), new Point(100, 100), new Point(3, 4), 50, 1, 12, true);
                 #endregion
                 #region Run
                 m_animRunBody = new Animation("Run_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_body_run"), new Point(100, 100), new Point(3, 4), 40, 1, 12, true);
                 m_animRunFeet = new Animation("Run_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_legs_run"), new Point(100, 100), new Point(3, 4), 40, 1, 12, true);
-                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_run_" + Temp.ToString()), new Point(100, 100), new Point(3, 4), 40, 1, 12, true);
+                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_run_" + headNumber.ToString()), new Point(100, 100), new Point(3, 4), 40, 1, 12, true);
                 #endregion
                 #region Begin Fly
                 // The squirrel branch is the only one that loads the begin-fly, fly and shooting
                 // animations. BeginFly, Fly and SqurrielAttack use these fields.
                 m_animBeginFlyBody = new Animation("BeginFly_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_body_begin_fly"), new Point(100, 100), new Point(3, 3), 40, 1, 8, false);
                 m_animBeginFlyFeet = new Animation("BeginFly_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_legs_begin_fly"), new Point(100, 100), new Point(3, 3), 40, 1, 8, false);
-                m_animBeginFlyHead = new Animation("BeginFly_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_begin_fly_" + Temp.ToString()), new Point(100, 100), new Point(3, 3), 40, 1, 8, false);
+                m_animBeginFlyHead = new Animation("BeginFly_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_begin_fly_" + headNumber.ToString()), new Point(100, 100), new Point(3, 3), 40, 1, 8, false);
                 #endregion
                 #region Fly
                 m_animFlyBody = new Animation("Fly_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_body_fly"), new Point(100, 100), new Point(1, 1), 25, 1, 1, false);
                 m_animFlyFeet = new Animation("Fly_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_legs_fly"), new Point(100, 100), new Point(3, 4), 25, 1, 12, true);
-                m_animFlyHead = new Animation("Fly_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_fly_" + Temp.ToString()), new Point(100, 100), new Point(3, 4), 25, 1, 12, true);
+                m_animFlyHead = new Animation("Fly_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/squirrel_head_fly_" + headNumber.ToString()), new Point(100, 100), new Point(3, 4), 25, 1, 12, true);
                 #endregion
 
                 m_animIdleAttackBody = new Animation("Idle_Attack", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "squirrel_body_idle_shoot"), new Point(100, 100), new Point(3, 4), 50, 1, 12, true);
@@ -347,19 +347,19 @@ namespace RalvaVel.Core.Graphics
             if (Class == 2)
             {
                 string Path = "Players/Bear/";
-                int Temp = Head;
+                int headNumber = Head;
                 m_animAtk = new Animation("Attack", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_gun"), new Point(128, 128), new Point(1, 1), 40, 0, 1, false);
                 m_animHandControl.PlayAnimation(m_animAtk);
                 m_ArmOffest = new Vector2(0, 0);
                 #region Idle
                 m_animIdleBody = new Animation("Idle_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_body_idle"), new Point(128, 128), new Point(3, 4), 50, 1, 12, true);
                 m_animIdleFeet = new Animation("Idle_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_legs_idle"), new Point(128, 128), new Point(3, 4), 50, 1, 12, true);
-                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/bear_head_idle_" + Temp.ToString()), new Point(128, 128), new Point(3, 4), 50, 1, 12, true);
+                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/bear_head_idle_" + headNumber.ToString()), new Point(128, 128), new Point(3, 4), 50, 1, 12, true);
                 #endregion
                 #region Run
                 m_animRunBody = new Animation("Run_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_body_run"), new Point(128, 128), new Point(3, 4), 40, 1, 12, true);
                 m_animRunFeet = new Animation("Run_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_legs_run"), new Point(128, 128), new Point(3, 4), 40, 1, 12, true);
-                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/bear_head_run_" + Temp.ToString()), new Point(128, 128), new Point(3, 4), 40, 1, 12, true);
+                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/bear_head_run_" + headNumber.ToString()), new Point(128, 128), new Point(3, 4), 40, 1, 12, true);
                 #endregion
                 #region Jump&Falling
                 m_jumping = RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "bear_legs_jump");
@@ -369,7 +369,7 @@ namespace RalvaVel.Core.Graphics
             if (Class == 3)
             {
                 string Path = "Players/Tiger/";
-                int Temp = Head;
+                int headNumber = Head;
                 m_animAtk = new Animation("Attack", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_gun_idle"), new Point(400, 400), new Point(3, 4), 40, 0, 11, false);
                 m_animHandControl.PlayAnimation(m_animAtk);
                 // The tiger's arm offset starts facing right. ChangeBodyDirection flips its X sign
@@ -384,12 +384,12 @@ namespace RalvaVel.Core.Graphics
                 #region Idle
                 m_animIdleBody = new Animation("Idle_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_body_idle"), new Point(200, 200), new Point(3, 4), 50, 1, 12, true);
                 m_animIdleFeet = new Animation("Idle_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_legs_idle"), new Point(200, 200), new Point(3, 4), 50, 1, 12, true);
-                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/tiger_head_idle_" + Temp.ToString()), new Point(200, 200), new Point(3, 4), 50, 1, 12, true);
+                m_animIdleHead = new Animation("Idle_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/tiger_head_idle_" + headNumber.ToString()), new Point(200, 200), new Point(3, 4), 50, 1, 12, true);
                 #endregion
                 #region Run
                 m_animRunBody = new Animation("Run_Body_Left", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_body_run"), new Point(200, 200), new Point(3, 4), 40, 1, 12, true);
                 m_animRunFeet = new Animation("Run_Feet", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_legs_run"), new Point(200, 200), new Point(3, 4), 40, 1, 12, true);
-                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/tiger_head_run_" + Temp.ToString()), new Point(200, 200), new Point(3, 4), 40, 1, 12, true);
+                m_animRunHead = new Animation("Run_Head", RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "Heads/tiger_head_run_" + headNumber.ToString()), new Point(200, 200), new Point(3, 4), 40, 1, 12, true);
                 #endregion
                 #region Jump&Falling
                 m_jumping = RalvaVel.Globals.g.Game.Content.Load<Texture2D>(Path + "tiger_legs_jump");

@@ -39,9 +39,9 @@ namespace RalvaVel.Core.SoundEngine
         private AudioManager audiomanager;
 
         /// <summary>
-        /// MusicCategory for changing volume
+        /// Category for changing volume
         /// </summary>
-        AudioCategory musicCategory;
+        AudioCategory category;
         #endregion
 
         /// <summary>
@@ -217,10 +217,9 @@ namespace RalvaVel.Core.SoundEngine
         public void SetGUIVolume(float vol) 
         {
             // The category is looked up by name on each call. The name must exist in the audio
-            // engine's project, or GetCategory fails. The field is reused for every category, not
-            // only music.
-            musicCategory = audiomanager.audioEngine.GetCategory("Gui");
-            musicCategory.SetVolume(vol);
+            // engine's project, or GetCategory fails.
+            category = audiomanager.audioEngine.GetCategory("Gui");
+            category.SetVolume(vol);
         }
 
         /// <summary>
@@ -229,8 +228,8 @@ namespace RalvaVel.Core.SoundEngine
         /// <param name="vol">The volume,from 0 to 1.</param>
         public void SetMusicVolume(float vol)
         {
-            musicCategory = audiomanager.audioEngine.GetCategory("Music");
-            musicCategory.SetVolume(vol);
+            category = audiomanager.audioEngine.GetCategory("Music");
+            category.SetVolume(vol);
         }
 
         /// <summary>
@@ -239,8 +238,8 @@ namespace RalvaVel.Core.SoundEngine
         /// <param name="vol">The volume,from 0 to 1.</param>
         public void SetSoundEffectsVolume(float vol)
         {
-            musicCategory = audiomanager.audioEngine.GetCategory("Sfx");
-            musicCategory.SetVolume(vol);
+            category = audiomanager.audioEngine.GetCategory("Sfx");
+            category.SetVolume(vol);
         }
 
         /// <summary>
@@ -249,8 +248,8 @@ namespace RalvaVel.Core.SoundEngine
         /// <param name="vol">The volume,from 0 to 1.</param>
         public void SetAmbienceVolume(float vol)
         {
-            musicCategory = audiomanager.audioEngine.GetCategory("Ambience");
-            musicCategory.SetVolume(vol);
+            category = audiomanager.audioEngine.GetCategory("Ambience");
+            category.SetVolume(vol);
         }
         /// <summary>
         /// A method for playing a soundeffect on navigating the menu
