@@ -9,7 +9,7 @@ namespace RalvaVel.Core
     /// <summary>
     /// Debug view of the physics simulation, drawn only while Globals.g.Debug is set: Draw in
     /// level space inside the camera's batch, DrawPanel in screen space. The physics stand-in
-    /// keeps its bodies and geoms to itself, so there is nothing to draw yet.
+    /// keeps its bodies and geoms to itself, so nothing is drawn.
     /// </summary>
     public class PhysicsSimulatorView
     {
